@@ -1,0 +1,50 @@
+using System;
+using UnityEngine;
+
+namespace Obrebex
+{
+	public static class BoundsExtensions
+	{
+		public static Rect ToScreenSpace(this Bounds bounds, Camera camera)
+		{
+			var worldspaceMin = bounds.min;
+			var worldspaceMax = bounds.max;
+
+			// Screen points are in pixels with origin at bottom-left; z depth is ignored.
+			var minInScreenSpace = camera.WorldToScreenPoint(worldspaceMin);
+			var maxInScreenSpace = camera.WorldToScreenPoint(worldspaceMax);
+
+			// Flip right/left
+			if (minInScreenSpace.x > maxInScreenSpace.x)
+			{
+				float tmp = minInScreenSpace.x;
+				minInScreenSpace.x = maxInScreenSpace.x;
+				maxInScreenSpace.x = tmp;
+			}
+
+			// Flip top/bottom
+			if (minInScreenSpace.y > maxInScreenSpace.y)
+			{
+				float tmp = minInScreenSpace.y;
+				minInScreenSpace.y = maxInScreenSpace.y;
+				maxInScreenSpace.y = tmp;
+			}
+
+			// Convert to full-width rect.
+			return new Rect(minInScreenSpace.x, minInScreenSpace.y, maxInScreenSpace.x - minInScreenSpace.x, maxInScreenSpace.y - minInScreenSpace.y);
+		}
+
+		/// <summary>
+		/// Given some type of "Parent" bounding box (like the screen, or some other patient zero), get the bounds relative to that "Parent".
+		/// </summary>
+		/// <param name="bounds"></param>
+		/// <param name="point"></param>
+		/// <returns></returns>
+		public static Bounds RelativeTo(this Bounds bounds, Vector3 point)
+		{
+			// Bounds is a struct, so only this copy moves; size is unchanged.
+			bounds.center = (bounds.center - point);
+			return bounds;
+		}
+	}
+}
