@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -69,11 +69,16 @@ public class Commands
 		return result;
 	}
 
+	/// <summary>
+	/// Runs frames; each takes at least a millisecond of real time, so that answers from the
+	/// game-centre server (which arrive in real time) come in while game time passes.
+	/// </summary>
 	public void Frames(int count)
 	{
 		for (int i = 0; i < count; i++)
 		{
 			EngineHost.Step();
+			Thread.Sleep(1);
 		}
 	}
 
@@ -104,7 +109,7 @@ public class Commands
 	string Type(string rest)
 	{
 		string name, text;
-		if (!Split(rest, n => Find(n) != null && Find(n).GetComponent<InputField>() != null, s => true, out name, out text))
+		if (!Split(rest, (n, t) => Find(n) != null && Find(n).GetComponent<InputField>() != null, out name, out text))
 		{
 			return "Usage: type FIELD TEXT (no input field named so).";
 		}
@@ -124,8 +129,8 @@ public class Commands
 	string Drag(string rest)
 	{
 		string tileName, targetName;
-		if (!Split(rest, n => Find(n) != null && Find(n).GetComponent<IBeginDragHandler>() != null,
-			n => n.Equals("none", StringComparison.OrdinalIgnoreCase) || Find(n) != null, out tileName, out targetName))
+		if (!Split(rest, (n, t) => Find(n) != null && Find(n).GetComponent<IBeginDragHandler>() != null
+			&& (t.Equals("none", StringComparison.OrdinalIgnoreCase) || Find(t) != null), out tileName, out targetName))
 		{
 			return "Usage: drag TILE TARGET (a slot, a tile or none).";
 		}
@@ -147,26 +152,33 @@ public class Commands
 		PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
 		EngineHost.SetMousePosition(tile.transform.position);
 		Execute<IBeginDragHandler>(tile, h => h.OnBeginDrag(data));
-		EngineHost.Step();
+		Frames(1);
 		EngineHost.SetMousePosition(target != null ? target.transform.position : new Vector3(0, -700, 0));
 		Execute<IDragHandler>(tile, h => h.OnDrag(data));
-		EngineHost.Step();
-		// The dragged tile is under the pointer: it takes the drop unless it stopped blocking raycasts.
+		Frames(1);
+		// The dragged tile is under the pointer: it takes the drop unless it stopped blocking
+		// raycasts. Otherwise the first object from the target up that takes raycasts is hit, and
+		// the drop goes to the first drop handler from there up.
 		GameObject hit = Blocks(tile) ? tile : target;
 		while (hit != null && !Blocks(hit))
 		{
-			hit = hit.transform.parent == null ? null : hit.transform.parent.gameObject;
+			hit = Parent(hit);
 		}
-		for (GameObject h = hit; h != null; h = h.transform.parent == null ? null : h.transform.parent.gameObject)
+		while (hit != null && hit.GetComponent<IDropHandler>() == null)
 		{
-			if (h.GetComponent<IDropHandler>() != null)
-			{
-				Execute<IDropHandler>(h, d => d.OnDrop(data));
-				break;
-			}
+			hit = Parent(hit);
+		}
+		if (hit != null)
+		{
+			Execute<IDropHandler>(hit, h => h.OnDrop(data));
 		}
 		Execute<IEndDragHandler>(tile, h => h.OnEndDrag(data));
 		return "Dragged " + tile.name + " to " + (target == null ? "the background" : target.name) + ": " + Where(tile) + ".";
+	}
+
+	static GameObject Parent(GameObject go)
+	{
+		return go.transform.parent == null ? null : go.transform.parent.gameObject;
 	}
 
 	static string Where(GameObject tile)
@@ -183,13 +195,24 @@ public class Commands
 		return "it is under " + tile.transform.parent.name;
 	}
 
+	/// <summary>
+	/// Sends the event to every handler on the object; as in Unity, a handler's exception is
+	/// logged and does not stop the rest of the gesture.
+	/// </summary>
 	static void Execute<T>(GameObject go, Action<T> call) where T : class
 	{
 		foreach (Component c in go.GetComponents<Component>())
 		{
 			if (c is T handler)
 			{
-				call(handler);
+				try
+				{
+					call(handler);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
 			}
 		}
 	}
@@ -239,7 +262,7 @@ public class Commands
 	string Write(string text)
 	{
 		EngineHost.TypeCharacters(text);
-		EngineHost.Step();
+		Frames(1);
 		return "Wrote '" + text + "'.";
 	}
 
@@ -250,7 +273,7 @@ public class Commands
 		{
 			return "Usage: wait SECONDS";
 		}
-		EngineHost.Run(seconds);
+		Frames(Mathf.CeilToInt(seconds / EngineHost.FrameStep));
 		return "Waited " + seconds + " s (game time " + Time.time.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + " s).";
 	}
 
@@ -260,17 +283,16 @@ public class Commands
 	string Menu(string rest)
 	{
 		string name, item;
-		if (!Split(rest, n => Find(n) != null, n => true, out name, out item) || ContextMethod(Find(name), item) == null)
+		Component owner = null;
+		if (!Split(rest, (n, i) => Find(n) != null && ContextMethod(Find(n), i, out owner) != null, out name, out item))
 		{
 			return "Usage: menu NAME ITEM (no such context menu item).";
 		}
-		GameObject go = Find(name);
-		KeyValuePair<Component, MethodInfo> found = ContextMethod(go, item).Value;
-		found.Value.Invoke(found.Key, null);
-		return "Ran '" + item + "' of " + found.Key.GetType().Name + " on " + go.name + ".";
+		ContextMethod(owner.gameObject, item, out owner).Invoke(owner, null);
+		return "Ran '" + item + "' of " + owner.GetType().Name + " on " + owner.name + ".";
 	}
 
-	static KeyValuePair<Component, MethodInfo>? ContextMethod(GameObject go, string item)
+	static MethodInfo ContextMethod(GameObject go, string item, out Component owner)
 	{
 		foreach (Component c in go.GetComponents<Component>())
 		{
@@ -281,18 +303,20 @@ public class Commands
 					ContextMenu menu = m.GetCustomAttribute<ContextMenu>();
 					if (menu != null && string.Equals(menu.menuItem, item, StringComparison.OrdinalIgnoreCase))
 					{
-						return new KeyValuePair<Component, MethodInfo>(c, m);
+						owner = c;
+						return m;
 					}
 				}
 			}
 		}
+		owner = null;
 		return null;
 	}
 
 	/// <summary>
 	/// Splits "NAME REST" where NAME may hold spaces: the longest name that fits wins.
 	/// </summary>
-	static bool Split(string text, Func<string, bool> isName, Func<string, bool> isRest, out string name, out string rest)
+	static bool Split(string text, Func<string, string, bool> fits, out string name, out string rest)
 	{
 		for (int i = text.Length; i > 0; i--)
 		{
@@ -302,7 +326,7 @@ public class Commands
 			}
 			name = text.Substring(0, i).Trim();
 			rest = i < text.Length ? text.Substring(i + 1).Trim() : "";
-			if (isName(name) && isRest(rest))
+			if (fits(name, rest))
 			{
 				return true;
 			}
@@ -390,7 +414,7 @@ public class Commands
 			{
 				return "No object named '" + name + "'.";
 			}
-			if (!go.activeInHierarchy || !OnScreen(go))
+			if (!go.activeInHierarchy)
 			{
 				return go.name + " is not shown.";
 			}
@@ -418,22 +442,24 @@ public class Commands
 
 	static bool Write(StringBuilder sb, GameObject go, int depth)
 	{
-		if (!go.activeSelf || !OnScreen(go))
+		if (!go.activeSelf)
 		{
 			return false;
 		}
-		string parts = Describe(go);
+		// An object moved off the screen shows nothing itself, but a child may be moved back on.
+		bool onScreen = OnScreen(go);
+		string parts = onScreen ? Describe(go) : "";
 		if (parts == null)
 		{
 			return false;
 		}
 		int start = sb.Length;
 		sb.Append(' ', depth * 2).Append(go.name).Append(parts).AppendLine();
-		if (Collapsed(go))
+		if (onScreen && Collapsed(go))
 		{
 			return true;
 		}
-		bool any = parts.Length > 0;
+		bool any = onScreen && parts.Length > 0;
 		foreach (Transform child in go.transform)
 		{
 			any |= Write(sb, child.gameObject, depth + 1);
@@ -471,7 +497,7 @@ public class Commands
 			{
 				return null;
 			}
-			sb.Append(": ").Append(tiles.Count == 0 ? "empty" : string.Join(", ", tiles));
+			sb.Append(": ").Append(tiles.Count > 0 ? string.Join(", ", tiles) : slot.IsFiller ? "no tile here" : "empty");
 			return sb.ToString();
 		}
 		if (tile != null)
@@ -491,6 +517,11 @@ public class Commands
 			}
 		}
 		ImageText(go, sb);
+		AudioSource audio = go.GetComponent<AudioSource>();
+		if (audio != null && audio.volume == 0f)
+		{
+			sb.Append(" (sound muted)");
+		}
 		Text text = go.GetComponent<Text>();
 		if (text != null && text.enabled && text.text.Length > 0)
 		{
@@ -537,7 +568,8 @@ public class Commands
 		}
 		if (image.sprite != null)
 		{
-			sb.Append(" [").Append(image.sprite.name).Append(']');
+			string sprite = image.sprite.name;
+			sb.Append(" [").Append(sprite.Length > 0 ? sprite : "picture " + image.sprite.rect.width + "x" + image.sprite.rect.height).Append(']');
 		}
 		if (image.color != Color.white)
 		{
@@ -591,7 +623,9 @@ public class Commands
 		}
 		Animator animator = tile.GetComponent<Animator>();
 		bool hidden = animator != null && animator.enabled && animator.GetCurrentAnimatorStateInfo(0).IsName("Hide");
-		return " \"" + text + "\"" + (tile.Locked ? " gold" : "") + (hidden ? " (hidden)" : "");
+		Transform snooze = Child(t, "Snooze");
+		bool snoozing = snooze != null && snooze.gameObject.activeSelf;
+		return " \"" + text + "\"" + (tile.Locked ? " gold" : "") + (hidden ? " (hidden)" : "") + (snoozing ? " (snoozing)" : "");
 	}
 
 	static string Tmp(Transform parent, string child)
@@ -614,10 +648,11 @@ public class Commands
 	}
 
 	/// <summary>
-	/// Rich text as plain text: superscripts as ^(..), subscripts as _(..), other tags dropped.
+	/// Rich text as one plain line: superscripts as ^(..), subscripts as _(..), other tags dropped.
 	/// </summary>
 	static string Plain(string text)
 	{
+		text = text.Replace("\r", "").Replace("\n", " / ");
 		text = Regex.Replace(text, "<sup>(.*?)</sup>", "^($1)");
 		text = Regex.Replace(text, "<sub>(.*?)</sub>", "_($1)");
 		return Regex.Replace(text, "<[^>]+>", "");

@@ -15,8 +15,6 @@ using Zennotix;
 /// </summary>
 public static class Scenes
 {
-	public static readonly string[] Topics = Enum.GetNames(typeof(ProblemType));
-
 	public static void Register()
 	{
 		EngineHost.RegisterScene("Landing", BuildLanding);
@@ -69,7 +67,7 @@ public static class Scenes
 		Set(backgrounds, "_background", background);
 		Set(backgrounds, "_backgrounds", new List<Sprite> { Art("Background1"), Art("Background2"), Art("Background3"), Art("Background4") });
 
-		GameObject mainMenu = BuildMenu(canvas, menu, prompt, pmc);
+		GameObject mainMenu = BuildMenu(canvas, menu, prompt);
 		GameObject mainPanel = Obj("MainPanel", canvas, false);
 		// The settings panel is saved open: MainMenuController's Awake colours its toggles (their
 		// labels are only found while it is active), then this mirror on the menu closes it, and
@@ -80,7 +78,7 @@ public static class Scenes
 		BuildBoard(mainPanel, pmc, blitz, score);
 	}
 
-	static GameObject BuildMenu(Transform canvas, MainMenuController menu, CategorySpecificTutorialPrompt prompt, PrimaryModuleController pmc)
+	static GameObject BuildMenu(Transform canvas, MainMenuController menu, CategorySpecificTutorialPrompt prompt)
 	{
 		Transform m = Obj("MainMenu", canvas).transform;
 		Leaf<Text>(m, "Title", "Algebra Robots");
@@ -88,8 +86,7 @@ public static class Scenes
 		robot.sprite = Art("MenuRobot");
 		robot.gameObject.AddComponent<Animator>();
 		robot.gameObject.AddComponent<BlinkController>();
-		Btn(m, "Practice", "Practice", menu.PracticePrompt);
-		Btn(m, "FreePlay", "Free Play", menu.FreePlayButton);
+		Btn(m, "Practice", "Play", menu.PracticePrompt);
 		Btn(m, "Info", "Info", menu.InfoPrompt);
 		Btn(m, "Settings", "Settings", menu.SettingsPrompt);
 		Btn(m, "Tutorial", "How to play", menu.TutorialPrompt);
@@ -129,6 +126,8 @@ public static class Scenes
 		Set(menu, "_practiceNormal", Art("PracticeNormal"));
 		Set(menu, "_practiceSelected", Art("PracticeSelected"));
 		Set(menu, "_practiceProgressButton", Btn(practice, "Progress", "Continue", menu.DifficultyPrompt).gameObject);
+		// Free play sits beside the topics: it resets their labels, which are found only while shown.
+		Btn(practice, "FreePlay", "Free Play", menu.FreePlayButton);
 		Btn(practice, "Close Practice", "Back", menu.PracticePrompt);
 
 		Transform difficulty = Obj("DifficultyPanel", m, false).transform;
@@ -174,10 +173,10 @@ public static class Scenes
 		// The frame of the topic tutorials; CategorySpecificTutorialPrompt opens one inside it.
 		Transform frame = Obj("TutorialFrame", m, false).transform;
 		Set(prompt, "_frame", frame.gameObject);
-		foreach (string topic in Topics)
+		foreach (string topic in Enum.GetNames(typeof(ProblemType)))
 		{
 			CategorySpecificTutorial t = Obj("Tutorial " + topic, frame, false).AddComponent<CategorySpecificTutorial>();
-			string[] texts = SlideTexts(topic);
+			string[] texts = { topic + ": find the value of the variable.", topic + ": do the same to both sides, one step a row.", topic + ": press Next to start." };
 			List<GameObject> slides = new List<GameObject>();
 			for (int i = 0; i < texts.Length; i++)
 			{
@@ -193,15 +192,6 @@ public static class Scenes
 			Set(prompt, field, t);
 		}
 		return m.gameObject;
-	}
-
-	static string[] SlideTexts(string topic)
-	{
-		return new[] {
-			topic + ": find the value of the variable.",
-			topic + ": do the same to both sides, one step per row.",
-			topic + ": press Next to start.",
-		};
 	}
 
 	static void BuildZennoTix(Transform m, MainMenuController menu)
@@ -268,7 +258,10 @@ public static class Scenes
 		List<EquationValue> distractors = new List<EquationValue>();
 		for (int i = 1; i <= 3; i++)
 		{
-			distractors.Add(Tile(SlotObj(bank, "Bank " + i, true), "Distractor " + i));
+			// Bank slots only hold the distractors between problems; they are not drawn.
+			Transform grid = SlotObj(bank, "Bank " + i, true);
+			grid.parent.GetComponent<Image>().enabled = false;
+			distractors.Add(Tile(grid, "Distractor " + i));
 		}
 		Set(pmc, "_valuesInProblem", values);
 		Set(pmc, "_distractors", distractors);

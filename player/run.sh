@@ -14,4 +14,4 @@ for i in $(seq 100); do
 	(echo > /dev/tcp/127.0.0.1/8765) 2>/dev/null && break
 	sleep 0.1
 done
-dotnet run --no-build --project player 2>> player/bin/player.log
+dotnet run --no-build --project player -- "$@" 2>> player/bin/player.log

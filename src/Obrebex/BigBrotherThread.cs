@@ -53,6 +53,7 @@ namespace Obrebex
                 if (routine.owner == owner)
                 { routine.finished = true; }
             }
+            _routinesToStart.RemoveAll(routine => routine.owner == owner);
         }
 
         public void Tick()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 
 namespace Obrebex
@@ -70,13 +69,6 @@ namespace Obrebex
 		private ReadOnlyCollection<string> _usedTypesView;
 
 		/// <summary>
-		/// Messages logged from other threads wait here until the next Update, so History is only
-		/// changed on the main thread while the view iterates it.
-		/// </summary>
-		private readonly List<DevConEntry> _pendingEntries = new List<DevConEntry>();
-		private int _mainThreadId;
-
-		/// <summary>
 		/// True from the BackQuote press that opened the view until that key is released, so the
 		/// view does not close again on the key events of that same press.
 		/// </summary>
@@ -92,7 +84,6 @@ namespace Obrebex
 			}
 
 			_instance = this;
-			_mainThreadId = Thread.CurrentThread.ManagedThreadId;
 			Application.logMessageReceived += HandleLog;
 		}
 
@@ -113,15 +104,17 @@ namespace Obrebex
 				return;
 			}
 
-			FlushPendingEntries();
-
-			bool viewOpen = DevConView.Exists && DevConView.Instance.IsOpen;
-			if (viewOpen == false && Input.GetKeyDown(KeyCode.BackQuote))
+			if (Input.GetKeyDown(KeyCode.BackQuote))
 			{
-				DevConView.Toggle(true);
-				_swallowBackQuote = true;
+				// A press while the view is open is left to the view, which closes on it.
+				bool viewOpen = DevConView.Exists && DevConView.Instance.IsOpen;
+				if (viewOpen == false)
+				{
+					DevConView.Toggle(true);
+				}
+				_swallowBackQuote = viewOpen == false;
 			}
-			else if (_swallowBackQuote && Input.GetKey(KeyCode.BackQuote) == false && Input.GetKeyUp(KeyCode.BackQuote) == false)
+			else if (Input.GetKey(KeyCode.BackQuote) == false && Input.GetKeyUp(KeyCode.BackQuote) == false)
 			{
 				_swallowBackQuote = false;
 			}
@@ -146,34 +139,12 @@ namespace Obrebex
 
 		/// <summary>
 		/// Application.logMessageReceived handler: records each Unity log message under its LogType
-		/// name.
+		/// name. Unity raises it on the main thread only, so messages logged on other threads are
+		/// not recorded.
 		/// </summary>
 		private void HandleLog(string condition, string stackTrace, LogType type)
 		{
-			DevConEntry entry = new DevConEntry(type.ToString(), condition, stackTrace);
-			if (Thread.CurrentThread.ManagedThreadId == _mainThreadId)
-			{
-				AddEntry(entry);
-			}
-			else
-			{
-				lock (_pendingEntries)
-				{
-					_pendingEntries.Add(entry);
-				}
-			}
-		}
-
-		private void FlushPendingEntries()
-		{
-			lock (_pendingEntries)
-			{
-				foreach (DevConEntry entry in _pendingEntries)
-				{
-					AddEntry(entry);
-				}
-				_pendingEntries.Clear();
-			}
+			AddEntry(new DevConEntry(type.ToString(), condition, stackTrace));
 		}
 
 		private void AddEntry(DevConEntry entry)

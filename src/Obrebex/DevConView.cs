@@ -474,7 +474,7 @@ namespace Obrebex
 				foreach (string type in DevCon.Instance.UsedTypes)
 				{
 					// When any of these change, it means we should navigate to the bottom of the window, so the user does not get lost.
-					if (SortaPrefs.SetBool(GetFilterSaveString(type), GUILayout.Toggle(SortaPrefs.GetBool(GetFilterSaveString(type), type == "DevCon"), type, GUILayout.Width(HEADER_WIDTH))))
+					if (SortaPrefs.SetBool(GetFilterSaveString(type), GUILayout.Toggle(SortaPrefs.GetBool(GetFilterSaveString(type), CheckDefaultsToEnabled(type)), type, GUILayout.Width(HEADER_WIDTH))))
 					{
 						// This means a change occurred, so we need to scroll to the bottom.
 						_scroll.y = float.MaxValue;

@@ -43,7 +43,6 @@ namespace UnityEngine
 			get { return m_AllowSceneActivation; }
 			set { m_AllowSceneActivation = value; }
 		}
-
 	}
 
 	public sealed class Coroutine : YieldInstruction

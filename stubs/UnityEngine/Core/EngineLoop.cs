@@ -178,7 +178,9 @@ namespace UnityEngine
 				DestroyNow(obj);
 			if (s_QuitPending && !s_QuitDone)
 				QuitNow();
-			while (s_Loads.Count > 0 && s_Loads[0].Value.allowSceneActivation)
+			// Loads asked for while a scene builds wait for the next frame.
+			int loads = s_Loads.Count;
+			while (loads-- > 0 && s_Loads.Count > 0 && s_Loads[0].Value.allowSceneActivation)
 			{
 				KeyValuePair<int, AsyncOperation> load = s_Loads[0];
 				s_Loads.RemoveAt(0);
