@@ -313,13 +313,16 @@ public class BlitzController : MonoBehaviour
 			}
 		}
 	    
-	    // Marked as incorrects always count towards blitz answers
-	    _answeredBlitzes++;
-		if (_answeredBlitzes >= 4 && !PrimaryModuleController.Instance.DebugMode)
-        {
-			// We've answered all four and we should return from Blitz mode!
-			ReturnFromBlitz();
-        }
+	    // Incorrect Blitz answers count towards blitz answers; bonus answers never do (see AnswerBonusQuestion).
+	    if (!boxer.BonusBox)
+	    {
+		    _answeredBlitzes++;
+		    if (_answeredBlitzes >= 4 && !PrimaryModuleController.Instance.DebugMode)
+		    {
+			    // We've answered all four and we should return from Blitz mode!
+			    ReturnFromBlitz();
+		    }
+	    }
 
 	    yield return new WaitForSeconds(2f);
 
