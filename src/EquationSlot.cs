@@ -342,7 +342,11 @@ public class EquationSlot : MonoBehaviour, IDropHandler
                     // Values are compared as strings, so "4" and "04" do not match.
                     if (Item.Value == origin.DesiredValue && origin.IsBank == false)
                     {
-                        Item.Locked = true;
+                        // This slot takes the dragged tile first, or the check that locking runs
+                        // would find the swapped tile still here and unlock it again.
+                        EquationValue swapped = Item;
+                        _item = val;
+                        swapped.Locked = true;
                     }
                     else
                     {
