@@ -648,13 +648,14 @@ public class Commands
 	}
 
 	/// <summary>
-	/// Rich text as one plain line: superscripts as ^(..), subscripts as _(..), other tags dropped.
+	/// Rich text as one plain line: superscripts as ^(..), subscripts as _(..), other tags dropped
+	/// (only well-formed tags, as Unity's rich text: "x < 5" keeps its sign).
 	/// </summary>
 	static string Plain(string text)
 	{
 		text = text.Replace("\r", "").Replace("\n", " / ");
 		text = Regex.Replace(text, "<sup>(.*?)</sup>", "^($1)");
 		text = Regex.Replace(text, "<sub>(.*?)</sub>", "_($1)");
-		return Regex.Replace(text, "<[^>]+>", "");
+		return Regex.Replace(text, "</?[a-z]+(=[^<>]*)?>", "");
 	}
 }
