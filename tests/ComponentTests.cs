@@ -85,6 +85,13 @@ public class ComponentTests : IDisposable
 		EngineHost.Step();
 		Assert.Empty(log);
 		Assert.Empty(bb.CoroutineThread.RunningRoutines);
+
+		// A routine started and stopped before its first tick never runs.
+		bb.StartRoutine(Forever(() => log.Add("late start")), owner, bb.UpdateThread);
+		log.Clear();
+		bb.StopAllRoutines(owner);
+		EngineHost.Step();
+		Assert.Empty(log);
 	}
 
 	[Fact]

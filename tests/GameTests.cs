@@ -313,6 +313,16 @@ public class GameTests : GameFixture
 		Do("press " + box + " Close", "wait 2");
 		Assert.False(Shown(box));
 		Assert.True(Number("TimerText") < paused);
+
+		// Bonus answers stay out of the Blitz round's count: four misses load no new board.
+		int played = Pmc.PlayedProblems.Count;
+		for (int i = 0; i < 3; i++)
+		{
+			Do("key B", "wait 2.5");
+			box = new[] { "Bonus 1", "Bonus 2", "Bonus 3" }.Single(Shown);
+			Do("press " + Answer(box, false), "wait 2.5", "press " + box + " Close");
+		}
+		Assert.Equal(played, Pmc.PlayedProblems.Count);
 	}
 
 	[Fact]
@@ -397,6 +407,35 @@ public class GameTests : GameFixture
 		{
 			Application.logMessageReceived -= collect;
 		}
+	}
+
+	[Fact]
+	public void Job15_DevConOpensOverTheGameListsTheLogRunsCommandsAndCloses()
+	{
+		Open("Game");
+		Do("press Close ZennoTix", "key BackQuote");
+		Assert.StartsWith("DevCon", EngineHost.GuiText);
+		// Errors and the console's own feedback show at first; plain logs once their filter is on.
+		Debug.LogError("boom");
+		Debug.Log("quiet");
+		Player.Frames(2);
+		Assert.Contains("boom", EngineHost.GuiText);
+		Assert.DoesNotContain("quiet", EngineHost.GuiText);
+		EngineHost.ClickGuiButton("Log");
+		EngineHost.ClickGuiButton("Timestamps");
+		Player.Frames(2);
+		Assert.Contains("quiet", EngineHost.GuiText);
+		Assert.Matches(@"\[\d\d:\d\d:\d\d\]", EngineHost.GuiText);
+
+		Do("write InfoPrompt", "key Return");
+		Assert.True(Shown("InfoPanel"));
+		Assert.Contains("Ran InfoPrompt", EngineHost.GuiText);
+		Do("key UpArrow");
+		Assert.EndsWith("[Field] InfoPrompt", EngineHost.GuiText);
+		Do("key DownArrow");
+		Assert.EndsWith("[Field] ", EngineHost.GuiText);
+		Do("key Escape");
+		Assert.DoesNotContain("DevCon", EngineHost.GuiText);
 	}
 
 	[Fact]
