@@ -75,6 +75,61 @@ public class ConManTests : IDisposable
 		Assert.Equal("none", ConMan.GetString("Zennotix/Handle", "none"));
 	}
 
+	// Job 1's wait: the AsyncLoader's ConManWebLoader downloads the manifest and its files into
+	// ConMan, then lets LevelLoader go on; a failed download still lets it go on.
+	[Fact]
+	public void WebLoaderHandsDownloadedFilesToConMan()
+	{
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		System.Net.HttpListener site = new System.Net.HttpListener();
+		site.Prefixes.Add("http://127.0.0.1:" + port + "/web/");
+		site.Start();
+		Dictionary<string, string> files = new Dictionary<string, string>
+		{
+			{ "/web/ConManSettings.xml", "<ConMan><Category id=\"FileManifest\"><string list=\"Files\" val=\"extra.xml\"/></Category></ConMan>" },
+			{ "/web/ConManFiles/extra.xml", "<ConMan rootId=\"Web\"><string id=\"Greeting\" val=\"hello\"/></ConMan>" },
+		};
+		System.Threading.Tasks.Task.Run(() =>
+		{
+			while (site.IsListening)
+			{
+				System.Net.HttpListenerContext context;
+				try { context = site.GetContext(); } catch (System.Net.HttpListenerException) { return; }
+				string body;
+				context.Response.StatusCode = files.TryGetValue(context.Request.Url.AbsolutePath, out body) ? 200 : 404;
+				byte[] bytes = System.Text.Encoding.UTF8.GetBytes(body ?? "");
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+		});
+		try
+		{
+			ConManWebLoader good = null, bad = null;
+			EngineHost.BuildObjects(() =>
+			{
+				good = new GameObject("Good").AddComponent<ConManWebLoader>();
+				Scenes.Set(good, "_baseAddress", "http://127.0.0.1:" + port + "/web");
+				bad = new GameObject("Bad").AddComponent<ConManWebLoader>();
+				Scenes.Set(bad, "_baseAddress", "http://127.0.0.1:" + port + "/nothing/");
+			});
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!(good.HasLoaded && bad.HasLoaded) && watch.Elapsed.TotalSeconds < 5)
+			{
+				EngineHost.Step();
+			}
+			Assert.True(good.HasLoaded && bad.HasLoaded);
+			Assert.Equal("hello", ConMan.GetString("Web/Greeting"));
+			Assert.Single(_errors, e => e.Contains("/nothing/ConManSettings.xml"));
+		}
+		finally
+		{
+			site.Stop();
+		}
+	}
+
 	[Fact]
 	public void CategoriesListsAndValueTypesParse()
 	{

@@ -65,12 +65,14 @@ namespace Obrebex
         }
 
         /// <summary>
-        /// The file names listed as string list entries (their val) in every FileManifest element.
+        /// The file names listed as string list entries (their val) in every FileManifest category,
+        /// written as ConMan reads categories: a FileManifest element or a Category with that id.
         /// </summary>
         private static List<string> ReadManifest(XmlDocument manifest)
         {
             List<string> fileNames = new List<string>();
-            foreach (XmlNode category in manifest.GetElementsByTagName(ConMan.FILE_MANIFEST_CATEGORY))
+            string manifestPath = "//" + ConMan.FILE_MANIFEST_CATEGORY + " | //Category[@id='" + ConMan.FILE_MANIFEST_CATEGORY + "']";
+            foreach (XmlNode category in manifest.SelectNodes(manifestPath))
             {
                 foreach (XmlNode node in category.ChildNodes)
                 {
