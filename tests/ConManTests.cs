@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Xml;
 using Obrebex;
 using UnityEngine;
@@ -17,14 +15,14 @@ public class ConManTests : IDisposable
 	public ConManTests()
 	{
 		EngineHost.Reset();
-		Pristine();
+		GameFixture.FreshConMan();
 		Application.logMessageReceived += OnLog;
 	}
 
 	public void Dispose()
 	{
 		Application.logMessageReceived -= OnLog;
-		Pristine();
+		GameFixture.FreshConMan();
 		EngineHost.Reset();
 	}
 
@@ -32,17 +30,6 @@ public class ConManTests : IDisposable
 	{
 		if (type == LogType.Error)
 			_errors.Add(text);
-	}
-
-	static void Pristine()
-	{
-		foreach (FieldInfo f in typeof(ConMan).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-		{
-			if (f.FieldType.Name.StartsWith("ConManData"))
-				f.SetValue(null, null);
-			else if (f.GetValue(null) is IList list)
-				list.Clear();
-		}
 	}
 
 	static void Load(params string[] xml)

@@ -34,7 +34,7 @@ public abstract class GameFixture : IDisposable
 
 	// ConMan is static and its loads accumulate, so a second program start in this process must
 	// see it as the first did.
-	static void FreshConMan()
+	internal static void FreshConMan()
 	{
 		foreach (FieldInfo f in typeof(ConMan).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
 		{
