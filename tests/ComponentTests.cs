@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -40,17 +39,6 @@ public class ComponentTests : IDisposable
 	static GameObject Child(GameObject root, string name)
 	{
 		return root.GetComponentsInChildren<Transform>(true).First(t => t.name == name).gameObject;
-	}
-
-	static bool Until(Func<bool> done)
-	{
-		Stopwatch watch = Stopwatch.StartNew();
-		while (!done() && watch.Elapsed.TotalSeconds < 5)
-		{
-			EngineHost.Step();
-			Thread.Sleep(1);
-		}
-		return done();
 	}
 
 	static IEnumerator Forever(Action tick)
@@ -160,7 +148,7 @@ public class ComponentTests : IDisposable
 		{
 			PrimaryModuleController.Instance.AddThreadedAction(priority, () => done.Enqueue(priority + " " + Thread.CurrentThread.Name));
 		}
-		Assert.True(Until(() => done.Count == 3));
+		Assert.True(GameCentreTests.Until(() => done.Count == 3));
 		Assert.Equal(new[] { "5 NSFWordThread", "3 NSFWordThread", "1 NSFWordThread" }, done);
 	}
 
@@ -182,7 +170,7 @@ public class ComponentTests : IDisposable
 		EngineHost.Step();
 		pmc.AddThreadedAction(60, () => done.Enqueue(60));
 		gate.Set();
-		Assert.True(Until(() => done.Count == 14));
+		Assert.True(GameCentreTests.Until(() => done.Count == 14));
 		Assert.Equal(new[] { 12, 11, 10, 9, 8, 7, 6, 5, 4, 3, 60, 50, 2, 1 }, done);
 	}
 

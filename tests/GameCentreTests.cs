@@ -25,8 +25,9 @@ public class GameCentreTests : IDisposable
 		EngineHost.Reset();
 	}
 
-	// Replies come through BestHTTP on the main thread in a later frame.
-	static bool Until(Func<bool> done, double seconds = 5)
+	// Replies come through BestHTTP on the main thread in a later frame; also used by
+	// ComponentTests to wait for the work thread.
+	internal static bool Until(Func<bool> done, double seconds = 5)
 	{
 		Stopwatch watch = Stopwatch.StartNew();
 		while (!done() && watch.Elapsed.TotalSeconds < seconds)
