@@ -114,9 +114,10 @@ public class GameCentreTests : IDisposable
 		// Pausing reports the play time so far; focus after the pause signs in again.
 		EngineHost.Run(3f);
 		int reportsBefore = reports;
+		long pausedAt = (long)Time.time;
 		EngineHost.SendApplicationPause(true);
 		Assert.True(Until(() => reports == reportsBefore + 1));
-		Assert.Equal((long)Time.time, account.Duration);
+		Assert.Equal(pausedAt, account.Duration);
 		EngineHost.SendApplicationFocus(true);
 		Assert.True(Until(() => logins == 2));
 		Assert.Equal(2, account.Logins);

@@ -468,11 +468,15 @@ public class GameTests : GameFixture
 		Assert.False(Shown("Profile"));
 		Assert.False(Shown("TestPanel"));
 		Assert.True(Until(() => Shown("GameCentre")));
+		// The login report and the picture answer race, and Profile shows whichever came last, so
+		// the alias is read as the login event reaches Profile (subscribed before this handler).
+		string shownOnLogin = null;
+		Zennotix.ZennotixManager.Instance().LoginSuccessEvent += (u, e) => shownOnLogin = Text("ProfileName");
 		Do("type GameCentre User player2", "type GameCentre Password password2", "press GameCentre Login");
-		Assert.True(Until(() => Shown("Profile")));
+		Assert.True(Until(() => Shown("Profile") && shownOnLogin != null));
 		Assert.False(Shown("GameCentre"));
 		Assert.True(Shown("TestPanel"));
-		Assert.Equal("Player Two", Text("ProfileName"));
+		Assert.Equal("Player Two", shownOnLogin);
 		Assert.NotNull(Get<Image>("ProfileImage").sprite);
 
 		ZennotixServer.Account account = Server.FindAccount("player2");
