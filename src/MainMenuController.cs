@@ -199,7 +199,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.SystemsSubstitution);
 		} else {
 			_systemSubImage.sprite = _practiceSelected;
-			_systemSubImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 181f, 0f);
+			_systemSubImage.gameObject.GetComponentInChildren<Text>().color = new Color(1f, 181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.SystemsSubstitution);
 		}
 
@@ -213,7 +213,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.SystemsElimination);
 		} else {
 			_systemElimImage.sprite = _practiceSelected;
-			_systemElimImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 181f, 0f);
+			_systemElimImage.gameObject.GetComponentInChildren<Text>().color = new Color(1f, 181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.SystemsElimination);
 		}
 
@@ -227,7 +227,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.LiteralEquations);
 		} else {
 			_literalEquationsImage.sprite = _practiceSelected;
-			_literalEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 181f, 0f);
+			_literalEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(1f, 181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.LiteralEquations);
 		}
 
@@ -241,7 +241,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.FractionsAndDecimals);
 		} else {
 			_fractionsAndDecimalsImage.sprite = _practiceSelected;
-			_fractionsAndDecimalsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f,0f);
+			_fractionsAndDecimalsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f,0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.FractionsAndDecimals);
 		}
 
@@ -255,7 +255,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.ExponentialEquations);
 		} else {
 			_exponentialEquationsImage.sprite = _practiceSelected;
-			_exponentialEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 181f, 0f);
+			_exponentialEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(1f, 181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.ExponentialEquations);
 		}
 
@@ -269,7 +269,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.EquationsWithLikeTerms);
 		} else {
 			_equationsWithLikeTermsImage.sprite = _practiceSelected;
-			_equationsWithLikeTermsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_equationsWithLikeTermsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.EquationsWithLikeTerms);
 		}
 
@@ -283,7 +283,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.BasicEquations);
 		} else {
 			_basicEquationsImage.sprite = _practiceSelected;
-			_basicEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_basicEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.BasicEquations);
 		}
 
@@ -300,7 +300,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.VariablesOnOppositeSides);
 		} else {
 			_linearEquationsImage.sprite = _practiceSelected;
-			_linearEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_linearEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.VariablesOnOppositeSides);
 		}
 
@@ -314,7 +314,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.RadicalEquations);
 		} else {
 			_radicalEquationsImage.sprite = _practiceSelected;
-			_radicalEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_radicalEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.RadicalEquations);
 		}
 
@@ -328,7 +328,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.AbsoluteValueEquations);
 		} else {
 			_absoluteValueEquationsImage.sprite = _practiceSelected;
-			_absoluteValueEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_absoluteValueEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.AbsoluteValueEquations);
 		}
 
@@ -342,7 +342,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.QuadraticEquations);
 		} else {
 			_quadraticEquationsImage.sprite = _practiceSelected;
-			_quadraticEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_quadraticEquationsImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.QuadraticEquations);
 		}
 
@@ -356,7 +356,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.Inequalities);
 		} else {
 			_inequalitiesImage.sprite = _practiceSelected;
-			_inequalitiesImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_inequalitiesImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.Inequalities);
 		}
 
@@ -370,7 +370,7 @@ public class MainMenuController : MonoBehaviour {
 			PrimaryModuleController.Instance.GameTypes.Remove(ProblemType.AbsoluteValueInequalities);
 		} else {
 			_absoluteValueInequalitiesImage.sprite = _practiceSelected;
-			_absoluteValueInequalitiesImage.gameObject.GetComponentInChildren<Text> ().color = new Color (255f,181f, 0f);
+			_absoluteValueInequalitiesImage.gameObject.GetComponentInChildren<Text> ().color = new Color (1f,181f / 255f, 0f);
 			PrimaryModuleController.Instance.GameTypes.Add(ProblemType.AbsoluteValueInequalities);
 		}
 
@@ -386,8 +386,7 @@ public class MainMenuController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Empties GameTypes and resets the look of the listed category buttons. Buttons not listed
-	/// here keep whatever sprite and colour they had.
+	/// Empties GameTypes and resets the look of every category button.
 	/// </summary>
 	private void ResetPracticeCategories() {
 		PrimaryModuleController.Instance.GameTypes.Clear();
@@ -404,6 +403,22 @@ public class MainMenuController : MonoBehaviour {
 		_quadraticEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
 		_rationalEquationsImage.sprite = _practiceNormal;
 		_rationalEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_systemSubImage.sprite = _practiceNormal;
+		_systemSubImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_systemElimImage.sprite = _practiceNormal;
+		_systemElimImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_literalEquationsImage.sprite = _practiceNormal;
+		_literalEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_inequalitiesImage.sprite = _practiceNormal;
+		_inequalitiesImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_fractionsAndDecimalsImage.sprite = _practiceNormal;
+		_fractionsAndDecimalsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_exponentialEquationsImage.sprite = _practiceNormal;
+		_exponentialEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_equationsWithLikeTermsImage.sprite = _practiceNormal;
+		_equationsWithLikeTermsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
+		_basicEquationsImage.sprite = _practiceNormal;
+		_basicEquationsImage.gameObject.GetComponentInChildren<Text>().color = new Color(255f, 255f, 255f);
 	}
 
 	public void DifficultyPrompt() {
@@ -465,11 +480,12 @@ public class MainMenuController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the error and spinner change here; the login button stays hidden.
+	/// Shows the error and brings the login button back so the user can try again.
 	/// </summary>
 	public void OnLoginFailure() {
 		_loadingZennoTix.gameObject.SetActive (false);
 		_loginError.SetActive (true);
+		_loginButton.SetActive (true);
 	}
 
 	public void ZennoTixPrompt() {

@@ -1217,6 +1217,7 @@ public class PrimaryModuleController : MonoBehaviour
         suchVal = suchVal.Replace("</sub>", "£");
 		// Each distinct letter is replaced once. Every occurrence then gets wrapped, so "2x+x"
 		// becomes "2<i>x</i>+<i>x</i>". A duplicate in the list would wrap the same letter twice.
+		// The letter i goes first, so its pass can't wrap the i of tags already inserted.
 		List<char> alreadyUsed = new List<char> ();
 		foreach(char c in suchVal)
 		{	
@@ -1224,6 +1225,10 @@ public class PrimaryModuleController : MonoBehaviour
 			{
 				alreadyUsed.AddUnique(c);
 			}
+		}
+		if (alreadyUsed.Remove('i'))
+		{
+			alreadyUsed.Insert(0, 'i');
 		}
 
 		foreach(char variable in alreadyUsed)

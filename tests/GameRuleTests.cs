@@ -58,6 +58,7 @@ public class GameRuleTests : GameFixture
 			{ "  2x+x ", "2<i>x</i>+<i>x</i>" },
 			{ "log(x)", "<i>log</i>(<i>x</i>)" },
 			{ "Log y", "<i>log</i> <i>y</i>" },
+			{ "sin x", "<i>s</i><i>i</i><i>n</i> <i>x</i>" },
 			{ "x@sub@1@/sub@", "<i>x</i><sub>1</sub>" },
 			{ "x^2", "<i>x</i><sup>2</sup>" },
 			{ "2^x", "2<sup><i>x</i></sup>" },

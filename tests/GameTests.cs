@@ -141,12 +141,13 @@ public class GameTests : GameFixture
 		Assert.Equal("PracticeNormal", basic.sprite.name);
 		Assert.False(Shown("Progress"));
 
-		// Free play clears the choice.
-		Do("press LinearEquations");
-		Assert.Equal(new[] { ProblemType.VariablesOnOppositeSides }, Pmc.GameTypes);
+		// Free play clears the choice and every highlight.
+		Do("press LinearEquations", "press BasicEquations");
+		Assert.Equal(2, Pmc.GameTypes.Count);
 		Do("press FreePlay");
 		Assert.Empty(Pmc.GameTypes);
 		Assert.Equal("PracticeNormal", Get<Image>("LinearEquations").sprite.name);
+		Assert.Equal("PracticeNormal", basic.sprite.name);
 		Assert.True(Shown("DifficultyPanel"));
 		Do("press TutorialNext", "press TutorialNext", "press Close Difficulty");
 
@@ -447,6 +448,7 @@ public class GameTests : GameFixture
 		Assert.False(Shown("Login"));
 		Assert.True(Until(() => Shown("LoginError")));
 		Assert.False(Shown("LoginSuccess"));
+		Assert.True(Shown("Login"));
 
 		Restart("Game");
 		Assert.True(Until(() => Shown("GameCentre")));
