@@ -74,11 +74,13 @@ public class BlitzDataGrabber : MonoBehaviour
         
             if (PrimaryModuleController.Instance.GameTypes.Count > 0) {
                 foreach (var category in redBlitzCategories) {
+                    bool loaded = false;
                     foreach (var type in PrimaryModuleController.Instance.GameTypes) {
                         foreach (var str in type.ToLoadDataStringList()) {
-                            // Substring match, so one category matching two strings or two types
-                            // is loaded twice and its questions appear twice.
-                            if (category.Contains(str)) {
+                            // Substring match; a category matching two strings or two types is
+                            // still loaded only once.
+                            if (!loaded && category.Contains(str)) {
+                                loaded = true;
                                 for (int i = 1; i <= ConMan.GetStringList($"RedBlitz/{category}", false).Count; i++) {
                                     // Red blitzes
                                     var question = ConMan.GetString($"RedBlitz/{category}/Problem{i}/Question");
@@ -118,10 +120,12 @@ public class BlitzDataGrabber : MonoBehaviour
 
             if (PrimaryModuleController.Instance.GameTypes.Count > 0) {
                 foreach (var category in blueBlitzCategories) {
+                    bool loaded = false;
                     
                     foreach (var type in PrimaryModuleController.Instance.GameTypes) {
                         foreach (var str in type.ToLoadDataStringList()) {
-                            if (category.Contains(str)) {
+                            if (!loaded && category.Contains(str)) {
+                                loaded = true;
                                 Debug.Log(category);
                                 for (int i = 1; i <= ConMan.GetStringList($"BlueBlitz/{category}", false).Count; i++) {
                                     // Blue blitzes
@@ -175,9 +179,11 @@ public class BlitzDataGrabber : MonoBehaviour
             
             if (PrimaryModuleController.Instance.GameTypes.Count > 0) {
                 foreach (var category in greenBlitzCategories) {
+                    bool loaded = false;
                     foreach (var type in PrimaryModuleController.Instance.GameTypes) {
                         foreach (var str in type.ToLoadDataStringList()) {
-                            if (category.Contains(str)) {
+                            if (!loaded && category.Contains(str)) {
+                                loaded = true;
                                 for (int i = 1; i <= ConMan.GetStringList($"GreenBlitz/{category}", false).Count; i++) {
                                     // Green blitzes
                                     var question = ConMan.GetString($"GreenBlitz/{category}/Problem{i}/Question");

@@ -65,11 +65,13 @@ public class DragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndD
 
         ScoreController.Instance.TilesMoved++;
         
+        // A locked tile never began this drag, so the start position is another tile's.
+        bool beganDrag = _itemBeingDragged == gameObject;
         _itemBeingDragged = null;
         
         // The && binds first. The tile returns home if it is still on the drag panel (no slot took
         // it), or if it came back to its original non-bank parent.
-        if (transform.parent == _startParent && transform.parent != BackgroundBank.Instance.transform || transform.parent == PrimaryModuleController.Instance.DragPanel.transform)
+        if (beganDrag && (transform.parent == _startParent && transform.parent != BackgroundBank.Instance.transform || transform.parent == PrimaryModuleController.Instance.DragPanel.transform))
         {
             transform.SetParent(_startParent);
             transform.position = StartPosition;

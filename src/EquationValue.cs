@@ -385,6 +385,7 @@ public class EquationValue : MonoBehaviour, IDropHandler
 		// still goes through the setter and gets gold art and scoring.
 		if (_locked)
 		{
+			_locked = false;
 			Locked = true;
 		}
 	}

@@ -643,11 +643,11 @@ public class PrimaryModuleController : MonoBehaviour
         // loop ends.
         while (_movementPanel.transform.localPosition != Vector3.zero)
 		{
-            _movementPanel.transform.localPosition = Vector3.Lerp(Vector3.zero, new Vector3(0, -1415, 0), Mathf.InverseLerp(startTime, endTime, Time.time));
+            _movementPanel.transform.localPosition = Vector3.Lerp(new Vector3(0, -1415, 0), Vector3.zero, Mathf.InverseLerp(startTime, endTime, Time.time));
 			yield return null;
 		}
 
-		_viewingBlitz = true;
+		_viewingBlitz = false;
 	}
 
 	public void MoveMainPanelToBlitz()

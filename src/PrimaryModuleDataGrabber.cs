@@ -57,12 +57,14 @@ public class PrimaryModuleDataGrabber
 		{
 			if (gameTypes.Count > 0)
 			{
+				bool loaded = false;
 				foreach (ProblemType type in gameTypes)
 				{
 					foreach (string str in type.ToLoadDataStringList())
 					{
-						if (category.Contains(str))
+						if (!loaded && category.Contains(str))
 						{
+							loaded = true;
 							LoadCategory(category, type);
 						}
 					}

@@ -19,20 +19,23 @@ public static class TerrainExtensions
 			return DetailPatches;
 		}
 		
-		// Detail cells per world unit along x, used for z as well; resolution 1024 on a 500-unit
-		// terrain gives 2.048, so radius 5 reaches 10 cells.
+		// Detail cells per world unit along x, and along z with the terrain's length; resolution
+		// 1024 on a 500-unit terrain gives 2.048, so radius 5 reaches 10 cells.
 		float scaleFactor = (float)terrain.terrainData.detailResolution / (float)terrain.terrainData.size.x;
+		float zScaleFactor = (float)terrain.terrainData.detailResolution / (float)terrain.terrainData.size.z;
 		
 		int xLength = Mathf.FloorToInt(scaleFactor * radius);
+		int zLength = Mathf.FloorToInt(zScaleFactor * radius);
 		
 		Vector3 scaledPosition = position * scaleFactor;
+		scaledPosition.z = position.z * zScaleFactor;
 		
-		// The window is square in detail cells and clamped to the detail map on every side.
+		// The window covers the radius in detail cells and is clamped to the detail map on every side.
 		int xBase = Mathf.Max(0, Mathf.FloorToInt( scaledPosition.x ) - xLength);
-		int zBase = Mathf.Max(0, Mathf.FloorToInt( scaledPosition.z ) - xLength);
+		int zBase = Mathf.Max(0, Mathf.FloorToInt( scaledPosition.z ) - zLength);
 		
 		int xMaximum = Mathf.Min(terrain.terrainData.detailWidth, Mathf.CeilToInt( scaledPosition.x ) + xLength);
-		int zMaximum = Mathf.Min(terrain.terrainData.detailHeight, Mathf.CeilToInt( scaledPosition.z ) + xLength);
+		int zMaximum = Mathf.Min(terrain.terrainData.detailHeight, Mathf.CeilToInt( scaledPosition.z ) + zLength);
 		
 		int[] layers = terrain.terrainData.GetSupportedLayers( xBase, zBase, xMaximum - xBase, zMaximum - zBase);
 		
