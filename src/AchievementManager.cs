@@ -37,8 +37,7 @@ public class AchievementManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// ZennotixManager raises its ready, login and report events without a null check, so the
-	/// listeners are added before Connect sends anything.
+	/// The listeners are added before Connect sends anything, so they hear its ready event.
 	/// </summary>
 	private void Start() {
 		ZennotixManager zennotix = ZennotixManager.Instance();

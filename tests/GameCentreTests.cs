@@ -130,8 +130,9 @@ public class GameCentreTests : IDisposable
 		int ready = 0, logins = 0, failures = 0;
 		User failedUser = new User();
 		ZennotixLoginEventArgs failedArgs = new ZennotixLoginEventArgs(Status.Failure, null);
+		Texture2D picture = null;
 		m.ZennotixReadyEvent += (u, e) => ready++;
-		m.LoginSuccessEvent += (u, e) => logins++;
+		m.LoginSuccessEvent += (u, e) => { logins++; picture = e.currentImage; };
 		m.LoginFailureEvent += (u, e) => { failures++; failedUser = u; failedArgs = e; };
 		m.ZennotixReportScoreEvent += (u, e) => { };
 
@@ -163,5 +164,23 @@ public class GameCentreTests : IDisposable
 		Assert.True(Until(() => logins == 1));
 		Assert.Equal("Player Two", m.playerAlias());
 		Assert.Equal(1, ready);
+
+		// A failed picture still signs in; a server without the session answers the stats with an
+		// error body, which keeps the user; a server that is gone fails the sign-in.
+		_server.Log = line => { if (line.Contains("/images/")) throw new Exception(); };
+		m.AuthenticateLocalPlayer("player1", "password1");
+		Assert.True(Until(() => logins == 2));
+		Assert.Null(picture);
+		using (ZennotixServer.Server other = new ZennotixServer.Server())
+		{
+			other.Start(0);
+			m.Connect("algebra-robots", other.Url);
+			Assert.True(Until(() => ready == 2));
+			m.GetCurrentUser();
+			Until(() => false, 0.5);
+		}
+		Assert.True(m.IsPlayerAuthenticated());
+		m.AuthenticateLocalPlayer("player1", "password1");
+		Assert.True(Until(() => failures == 2));
 	}
 }

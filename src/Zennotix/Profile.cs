@@ -78,6 +78,11 @@ namespace Zennotix
             //set the text box with the user information
             profileName.text = user.alias;
 
+            // No picture when its download failed
+            if (e.currentImage == null)
+            {
+                return;
+            }
             // The sprite covers the whole texture, e.g. Rect(0, 0, 128, 128) for a 128x128
             // picture, with its pivot at the bottom-left corner.
             profileImage.gameObject.SetActive(true);

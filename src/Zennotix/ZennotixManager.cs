@@ -60,19 +60,19 @@ namespace Zennotix
 				}
 
 				/// <summary>
-				/// Lazily creates a GameObject holding the manager on first use. The later lookups
-				/// only run if the cached reference was destroyed, since Unity's overloaded bool
-				/// check treats a destroyed object as false.
+				/// Finds the manager placed in the scene, or else creates a GameObject holding one, on
+				/// first use and again once the cached one is destroyed, since Unity's overloaded null
+				/// check treats a destroyed object as null.
 				/// </summary>
 				public static ZennotixManager Instance ()
 				{
+						if (!zennotixManager) {
+								zennotixManager = FindObjectOfType (typeof(ZennotixManager)) as ZennotixManager;
+						}
+            
 						if (zennotixManager == null) {
 								GameObject gameObject = new GameObject ("ZennotixManager");
 								zennotixManager = gameObject.AddComponent<ZennotixManager> ();
-						}
-            
-						if (!zennotixManager) {
-								zennotixManager = FindObjectOfType (typeof(ZennotixManager)) as ZennotixManager;
 						}
             
 						if (!zennotixManager) {
@@ -107,6 +107,9 @@ namespace Zennotix
 
 				void OnConnectAppFinished (HTTPRequest request, HTTPResponse response)
 				{
+						if (request.State != HTTPRequestStates.Finished || !response.IsSuccess) {
+								return;
+						}
 						ResponseGame reply = JsonMapper.ToObject<ResponseGame> (response.DataAsText);
 						if (Debug.isDebugBuild) {
 								Debug.Log ("OnConnectAppFinished: " + reply.status);
@@ -121,10 +124,8 @@ namespace Zennotix
 								}
 
 								ZennotixEventArgs args = new ZennotixEventArgs (Status.Success);
-								// Raised with no null check, so at least one listener must be
-								// subscribed before Connect or a successful reply throws. Nothing
-								// is raised on failure.
-								ZennotixReadyEvent (null, args);
+								// Nothing is raised on failure.
+								ZennotixReadyEvent?.Invoke (null, args);
 								if (Debug.isDebugBuild) {
 										Debug.Log ("ZennotixReadyEvent: OK");    
 								}
@@ -157,17 +158,22 @@ namespace Zennotix
 
 				void OnAuthenticateLocalPlayerDone (HTTPRequest request, HTTPResponse response)
 				{
+						if (request.State != HTTPRequestStates.Finished || !response.IsSuccess) {
+								LoginFailureEvent?.Invoke (null, null);
+								return;
+						}
 						if (Debug.isDebugBuild) {
 								Debug.Log ("OnAuthenticateLocalPlayerDone: " + response.DataAsText);
 						}
 
 						ResponseUser reply = JsonMapper.ToObject<ResponseUser> (response.DataAsText);
 
-						// Only an explicit "failure" status counts as failure; any other status is
-						// treated as success and reply.user is used as it stands.
+						// Of the successful replies, only an explicit "failure" status counts as
+						// failure; any other status is treated as success and reply.user is used
+						// as it stands.
 						if ("failure" == reply.status) {
 								// The login listener gets null for both user and args.
-								LoginFailureEvent (null, null);
+								LoginFailureEvent?.Invoke (null, null);
 								return;
 						}
             
@@ -180,8 +186,7 @@ namespace Zennotix
 						}
 
 						// ReportLogin runs before the photo request; LoginSuccessEvent is raised
-						// only after the photo downloads, so a failed image download means the
-						// panel never receives success.
+						// once the photo request ends, with no image if the download failed.
 						ReportLogin (0);
             
 						LoadProfilePhotoForLocalPlayer ();
@@ -214,7 +219,9 @@ namespace Zennotix
 										Debug.Log ("Loaded image of size " + tex.width + " x " + tex.height);
 								}
 								ZennotixLoginEventArgs args = new ZennotixLoginEventArgs (Status.Success, tex);
-								LoginSuccessEvent (currentUser, args);
+								LoginSuccessEvent?.Invoke (currentUser, args);
+						} else {
+								LoginSuccessEvent?.Invoke (currentUser, new ZennotixLoginEventArgs (Status.Success, null));
 						}
 				}
                 
@@ -496,8 +503,8 @@ namespace Zennotix
 								if (response.IsSuccess) {
 										ZennotixEventArgs args = new ZennotixEventArgs (Status.Success);
 										// Raised for every successful add_progress reply, not only
-										// scores, and needs a subscriber or it throws.
-										ZennotixReportScoreEvent (currentUser, args);
+										// scores.
+										ZennotixReportScoreEvent?.Invoke (currentUser, args);
 
 								}
 						}
@@ -542,12 +549,14 @@ namespace Zennotix
 
 				void OnGetLastCheckpointDone (HTTPRequest request, HTTPResponse response)
 				{
+						if (request.State != HTTPRequestStates.Finished || !response.IsSuccess) {
+								CheckpointReadyEvent?.Invoke (new ZennotixCheckpointReadyEventArgs (Status.Failure, null, DateTime.MinValue));
+								return;
+						}
 						if (Debug.isDebugBuild) {
 								Debug.Log ("OnGetLastCheckpointDone: " + response.DataAsText);
 						}
 						
-						// Parsed with no state or success check, so a failed request gives an
-						// error body or empty text to the parser.
 						ResponseCheckpoint reply = JsonMapper.ToObject<ResponseCheckpoint> (response.DataAsText);
 						string checkpoint = reply.checkpoint;
 						DateTime saved_at = reply.saved_at;
@@ -558,7 +567,7 @@ namespace Zennotix
 
 						ZennotixCheckpointReadyEventArgs args = new ZennotixCheckpointReadyEventArgs (Status.Success, checkpoint, saved_at);
 						// Raised without a user argument, unlike the other events.
-						CheckpointReadyEvent (args);
+						CheckpointReadyEvent?.Invoke (args);
 				}
 
 				/**
@@ -590,6 +599,9 @@ namespace Zennotix
 
 				void OnGetCurrentUserDone (HTTPRequest request, HTTPResponse response)
 				{
+						if (request.State != HTTPRequestStates.Finished || !response.IsSuccess) {
+								return;
+						}
 						if (Debug.isDebugBuild) {
 								Debug.Log ("OnGetCurrentUserDone: " + response.DataAsText);
 						}
@@ -621,10 +633,9 @@ namespace Zennotix
 						}
 
 						ZennotixStatsReadyEventArgs args = new ZennotixStatsReadyEventArgs (Status.Success, score, xp);
-						// StatsReadyEvent and BadgesStatsReadyEvent share the same args; both need
-						// subscribers.
-						StatsReadyEvent (currentUser, args);
-						BadgesStatsReadyEvent (replyBadgesStats, args);
+						// StatsReadyEvent and BadgesStatsReadyEvent share the same args.
+						StatsReadyEvent?.Invoke (currentUser, args);
+						BadgesStatsReadyEvent?.Invoke (replyBadgesStats, args);
 				}
 
 				/**
@@ -632,6 +643,9 @@ namespace Zennotix
      */
 				public void GetTopUsers ()
 				{
+						if (handle == null) {
+								return;
+						}
 						HTTPRequest request = new HTTPRequest (new Uri (BaseUrl() + "/gamecenter/" + handle + "/get_top_users"), OnGetTopUsersDone);
 						request.Send ();
 				}
@@ -662,7 +676,7 @@ namespace Zennotix
 										reply.all_score.Add (all_score);	
 								}
 
-								ZennotixGetTopPlayersEvent (reply, args);
+								ZennotixGetTopPlayersEvent?.Invoke (reply, args);
 						}
 				}   
 
@@ -671,6 +685,9 @@ namespace Zennotix
      */
 				public void GetRewards ()
 				{
+						if (handle == null) {
+								return;
+						}
 						HTTPRequest request = new HTTPRequest (new Uri (BaseUrl() + "/gamecenter/" + handle + "/get_rewards"), OnGetRewardsDone);
 						request.Send ();
 				}
@@ -706,7 +723,7 @@ namespace Zennotix
 										reply.rewards.Add (reward);
 								}
 
-								ZennotixRewardsEvent (reply, args);              
+								ZennotixRewardsEvent?.Invoke (reply, args);              
 						}
 				}
 
