@@ -488,5 +488,15 @@ public class GameTests : GameFixture
 		account.Checkpoint = "Level 3";
 		Do("press GetCheckpoint");
 		Assert.True(Until(() => Text("ProfileName") == "Level 3"));
+
+		// A destroyed profile no longer hears the manager, which lives on.
+		Text name = Get<Text>("ProfileName");
+		bool stats = false;
+		Zennotix.ZennotixManager.Instance().StatsReadyEvent += (u, e) => stats = true;
+		UnityEngine.Object.Destroy(Find("Profile"));
+		Player.Frames(1);
+		Do("press GetProfile");
+		Assert.True(Until(() => stats));
+		Assert.Equal("Level 3", name.text);
 	}
 }

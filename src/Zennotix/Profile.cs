@@ -51,6 +51,16 @@ namespace Zennotix
             rt.offsetMax = rt.offsetMin = new Vector2(0, 0);
         }
 
+        // Remove the listeners, since the manager can outlive this object
+        void OnDestroy()
+        {
+            ZennotixManager.Instance().LoginSuccessEvent -= new ZennotixEvent.LoginEventHandler(LoginSuccess);
+            ZennotixManager.Instance().StatsReadyEvent -= new ZennotixEvent.StatsReadyEventHandler(ShowScore);
+            ZennotixManager.Instance().CheckpointReadyEvent -= new ZennotixEvent.CheckpointReadyEventHandler(ShowCheckpoint);
+            ZennotixManager.Instance().BadgesStatsReadyEvent -= new ZennotixEvent.BadgesStatsReadyEventHandler(ShowBadge);
+            ZennotixManager.Instance().ZennotixReportScoreEvent -= new ZennotixEvent.EventHandler(ScoreReported);
+        }
+
         // Update is called once per frame
         void Update()
         {
