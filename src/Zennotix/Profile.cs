@@ -51,6 +51,16 @@ namespace Zennotix
             rt.offsetMax = rt.offsetMin = new Vector2(0, 0);
         }
 
+        // Remove the listeners, since the manager can outlive this object
+        void OnDestroy()
+        {
+            ZennotixManager.Instance().LoginSuccessEvent -= new ZennotixEvent.LoginEventHandler(LoginSuccess);
+            ZennotixManager.Instance().StatsReadyEvent -= new ZennotixEvent.StatsReadyEventHandler(ShowScore);
+            ZennotixManager.Instance().CheckpointReadyEvent -= new ZennotixEvent.CheckpointReadyEventHandler(ShowCheckpoint);
+            ZennotixManager.Instance().BadgesStatsReadyEvent -= new ZennotixEvent.BadgesStatsReadyEventHandler(ShowBadge);
+            ZennotixManager.Instance().ZennotixReportScoreEvent -= new ZennotixEvent.EventHandler(ScoreReported);
+        }
+
         // Update is called once per frame
         void Update()
         {
@@ -78,6 +88,11 @@ namespace Zennotix
             //set the text box with the user information
             profileName.text = user.alias;
 
+            // No picture when its download failed
+            if (e.currentImage == null)
+            {
+                return;
+            }
             // The sprite covers the whole texture, e.g. Rect(0, 0, 128, 128) for a 128x128
             // picture, with its pivot at the bottom-left corner.
             profileImage.gameObject.SetActive(true);
