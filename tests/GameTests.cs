@@ -430,6 +430,7 @@ public class GameTests : GameFixture
 		Do("write InfoPrompt", "key Return");
 		Assert.True(Shown("InfoPanel"));
 		Assert.Contains("Ran InfoPrompt", EngineHost.GuiText);
+		// One press (key down, then key up) steps one command back, and one forward.
 		Do("key UpArrow");
 		Assert.EndsWith("[Field] InfoPrompt", EngineHost.GuiText);
 		Do("key DownArrow");

@@ -127,7 +127,7 @@ namespace Obrebex
 				return;
 			}
 
-			// The view closes on any BackQuote key event. This component sits before the view on
+			// The view closes on a BackQuote key down. This component sits before the view on
 			// the object, so using the event here hides the opening press from it.
 			Event current = Event.current;
 			if (_swallowBackQuote && current != null && current.keyCode == KeyCode.BackQuote

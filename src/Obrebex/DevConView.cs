@@ -565,7 +565,7 @@ namespace Obrebex
 				// 
 
 				// ESC key check, or EVENT!!!
-				bool useEvents = Event.current.type == EventType.KeyDown || Event.current.type == EventType.KeyUp;
+				bool useEvents = Event.current.type == EventType.KeyDown;
 				// Key handling runs after layout so the text field already holds this frame's
 				// typing before Return submits it.
 				if (useEvents == true)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's IMGUI Event and EventType (UnityEngine is not on this machine): during a
-// frame's OnGUI, Event.current is a KeyDown for the first key that went down that frame, otherwise
-// a Repaint.
+// frame's OnGUI, Event.current is a KeyDown for the first key that went down that frame, else a
+// KeyUp for a key released that frame, otherwise a Repaint.
 using System.Linq;
 
 namespace UnityEngine
@@ -47,6 +47,11 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			Event e = new Event { type = EventType.Repaint };
+			foreach (KeyCode key in Input.s_Up.Take(1))
+			{
+				e.type = EventType.KeyUp;
+				e.keyCode = key;
+			}
 			foreach (KeyCode key in Input.KeysDownThisFrame.Take(1))
 			{
 				e.type = EventType.KeyDown;

@@ -16,7 +16,7 @@ namespace UnityEngine
 
 		// Called by the frame loop before the frame's OnGUI calls: clears the drawn lines, makes
 		// the clicks asked for since the last frame live, and sets Event.current from the keys
-		// that went down this frame.
+		// that went down or up this frame.
 		public static void BeginFrame()
 		{
 			s_Lines.Clear();
