@@ -75,9 +75,10 @@ public class ComponentTests : IDisposable
 		Assert.Empty(bb.CoroutineThread.RunningRoutines);
 
 		// A routine started and stopped before its first tick never runs.
-		bb.StartRoutine(Forever(() => log.Add("late start")), owner, bb.UpdateThread);
+		BigRoutine queued = bb.StartRoutine(Forever(() => log.Add("late start")), owner, bb.UpdateThread);
 		log.Clear();
 		bb.StopAllRoutines(owner);
+		Assert.False(queued.IsRunning());
 		EngineHost.Step();
 		Assert.Empty(log);
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Obrebex
@@ -48,12 +49,11 @@ namespace Obrebex
 
         public void StopOwner(MonoBehaviour owner)
         {
-            foreach (var routine in _runningRoutines)
+            foreach (var routine in _runningRoutines.Concat(_routinesToStart))
             {
                 if (routine.owner == owner)
                 { routine.finished = true; }
             }
-            _routinesToStart.RemoveAll(routine => routine.owner == owner);
         }
 
         public void Tick()
