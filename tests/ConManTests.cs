@@ -193,6 +193,10 @@ public class ConManTests : IDisposable
 	[Fact]
 	public void RangesPickBetweenTwoEntries()
 	{
+		// Ranges work as the first ConMan call, before any getter has loaded the files.
+		Assert.Equal(0f, ConMan.GetFloatRange("G/fr"));
+		GameFixture.FreshConMan();
+		Assert.Equal(0, ConMan.GetIntRange("G/r"));
 		Load("<ConMan rootId='G'><int id='r' val='9,3'/><int id='one' val='4'/><int list='single' val='6'/><int id='three' val='1,2,3'/>" +
 			"<float id='fr' val='2,3'/><float id='fthree' val='1,2,3'/></ConMan>");
 

@@ -374,6 +374,7 @@ namespace Obrebex
         /// </summary>
         public static float GetFloatRange(string accessor)
         {
+            LoadFiles();
             ConManDataList<float> list = _floatData.GetDataList(accessor);
             if (list == null) { return 0; }
 
@@ -428,6 +429,7 @@ namespace Obrebex
         /// </summary>
         public static int GetIntRange(string accessor)
         {
+            LoadFiles();
             ConManDataList<int> list = _intData.GetDataList(accessor);
             if (list == null) { return GetInt(accessor); }
 
