@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using Obrebex;
@@ -120,7 +121,12 @@ public class ConManTests : IDisposable
 	[Fact]
 	public void CategoriesListsAndValueTypesParse()
 	{
-		Load(@"<ConMan rootId='R'>
+		// Decimal points read the same under a culture that writes a decimal comma.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Load(@"<ConMan rootId='R'>
 			<!-- skipped -->
 			<Category id='A' listChildren='true'>
 				<Category id='B'><int id='n' val='7'/></Category>
@@ -132,9 +138,14 @@ public class ConManTests : IDisposable
 			<float id='f' val='1.5f'/><float id='alt' val='4'/>
 			<color id='c' val='1,0,0'/>
 			<color id='cs' val='(1, 0, 0);#0,1,0,0.5'/>
-			<vector3 id='v' val='(1, 2, 3)'/>
+			<vector3 id='v' val='(1, 2.5, 3)'/>
 			<vector3 id='vs' val='1,0,0;0,90,0'/>
 		</ConMan>", "<ConMan><int id='top' val='4'/></ConMan>");
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 
 		Assert.Equal(7, ConMan.GetInt("R/A/B/n"));
 		Assert.True(ConMan.GetBool("R/A/Sub/on"));
@@ -150,9 +161,9 @@ public class ConManTests : IDisposable
 		Assert.Equal(4f, new ConFloat("R/none", "R/alt").Value);
 		Assert.Equal(new Color(1, 0, 0, 1), ConMan.GetColor("R/c"));
 		Assert.Equal(new[] { new Color(1, 0, 0, 1), new Color(0, 1, 0, 0.5f) }, ConMan.GetColorList("R/cs"));
-		Assert.Equal(new Vector3(1, 2, 3), ConMan.GetVector3("R/v"));
+		Assert.Equal(new Vector3(1, 2.5f, 3), ConMan.GetVector3("R/v"));
 		Assert.Equal(new[] { Vector3.right, new Vector3(0, 90, 0) }, ConMan.GetVector3List("R/vs"));
-		Assert.Equal(Quaternion.Euler(1, 2, 3), ConMan.GetRotation("R/v"));
+		Assert.Equal(Quaternion.Euler(1, 2.5f, 3), ConMan.GetRotation("R/v"));
 		Assert.Empty(_errors);
 	}
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Obrebex
@@ -48,7 +49,7 @@ namespace Obrebex
             float retval = 0f;
             
             // A part that fails logs an error and becomes 0 while the other parts are kept.
-            if(!float.TryParse(str, out retval))
+            if(!float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out retval))
             {
                 Debug.LogError("Error parsing float, malform string: " + str);
             }

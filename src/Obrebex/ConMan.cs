@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -285,7 +286,7 @@ namespace Obrebex
                     if (string.Compare(node.Name, FLOAT_NAME) == 0)
                     {
                         // A trailing 'f' is stripped from float text, so "1.5f" reads as 1.5.
-                        var value = float.Parse(valueString.Replace("f", string.Empty));
+                        var value = float.Parse(valueString.Replace("f", string.Empty), CultureInfo.InvariantCulture);
                         if (isList)
                         { _floatData.AddListValue(accessor, value); }
                         else

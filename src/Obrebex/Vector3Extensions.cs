@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Obrebex
 {
@@ -237,9 +238,9 @@ namespace Obrebex
         {
             float retval = 0f;
             
-            // float.TryParse uses the current culture; a part that fails logs an error and becomes
-            // 0 while the other parts are kept.
-            if(!float.TryParse(str, out retval))
+            // Parts read with the invariant culture (a dot decimal point); a part that fails logs an
+            // error and becomes 0 while the other parts are kept.
+            if(!float.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out retval))
             {
                 Debug.LogError("Error parsing float, malform string: " + str);
             }
