@@ -136,6 +136,9 @@ public class LibraryTests : IDisposable
 		Bounds box = new Bounds(new Vector3(0, 0, 10), new Vector3(2, 2, 0));
 		Rect rect = box.ToScreenSpace(cam);
 		Assert.Equal(new[] { 906f, 486f, 108f, 108f }, new[] { rect.x, rect.y, rect.width, rect.height }, new Near());
+		// A deep box in perspective: its near face, not the far max corner, reaches furthest out.
+		rect = new Bounds(new Vector3(0, 0, 10), new Vector3(2, 2, 2)).ToScreenSpace(cam);
+		Assert.Equal(new[] { 900f, 480f, 120f, 120f }, new[] { rect.x, rect.y, rect.width, rect.height }, new Near());
 		// Seen from behind, min and max swap on screen and are flipped back.
 		cam.transform.rotation = Quaternion.Euler(0, 180, 0);
 		rect = new Bounds(new Vector3(0, 0, -10), new Vector3(2, 2, 0)).ToScreenSpace(cam);

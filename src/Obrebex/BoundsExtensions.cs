@@ -10,9 +10,19 @@ namespace Obrebex
 			var worldspaceMin = bounds.min;
 			var worldspaceMax = bounds.max;
 
-			// Screen points are in pixels with origin at bottom-left; z depth is ignored.
+			// Screen points are in pixels with origin at bottom-left; z depth is ignored. All eight
+			// corners are projected, since under rotation or perspective any of them can lie outermost.
 			var minInScreenSpace = camera.WorldToScreenPoint(worldspaceMin);
-			var maxInScreenSpace = camera.WorldToScreenPoint(worldspaceMax);
+			var maxInScreenSpace = minInScreenSpace;
+			for (int i = 1; i < 8; i++)
+			{
+				var corner = camera.WorldToScreenPoint(new Vector3(
+					(i & 1) == 0 ? worldspaceMin.x : worldspaceMax.x,
+					(i & 2) == 0 ? worldspaceMin.y : worldspaceMax.y,
+					(i & 4) == 0 ? worldspaceMin.z : worldspaceMax.z));
+				minInScreenSpace = Vector3.Min(minInScreenSpace, corner);
+				maxInScreenSpace = Vector3.Max(maxInScreenSpace, corner);
+			}
 
 			// Flip right/left
 			if (minInScreenSpace.x > maxInScreenSpace.x)
