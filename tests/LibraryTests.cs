@@ -208,7 +208,7 @@ public class LibraryTests : IDisposable
 		Assert.Empty(terrain.GetDetailsAtPosition(new Vector3(10, 0, 110), 5));
 		Assert.Empty(terrain.GetDetailsAtPosition(new Vector3(110, 0, 510), 5));
 
-		Assert.Equal("2024-03-05_02-07-09-PM", new DateTime(2024, 3, 5, 14, 7, 9).ToFileString());
+		Assert.Equal("2024-03-05_14-07-09", new DateTime(2024, 3, 5, 14, 7, 9).ToFileString());
 		Assert.True(3.IsOdd());
 		Assert.True((-3).IsOdd());
 		Assert.False(4.IsOdd());

@@ -14,9 +14,9 @@ namespace Obrebex
 		/// <returns></returns>
 		public static string ToFileString(this DateTime time)
 		{
-			// 12-hour clock with AM/PM suffix so names stay distinct; colons are replaced by
+			// 24-hour clock so names stay distinct and sort in time order; colons are replaced by
 			// dashes.
-			return string.Format("{0:yyyy-MM-dd_hh-mm-ss-tt}", time);
+			return string.Format("{0:yyyy-MM-dd_HH-mm-ss}", time);
 		}
 	}
 }
