@@ -243,6 +243,14 @@ namespace Obrebex
 		}
 
 		/// <summary>
+		/// Destroys the background texture made in Awake, so a recreated view does not leak one.
+		/// </summary>
+		protected virtual void OnDestroy()
+		{
+			Destroy(_backgroundTexture);
+		}
+
+		/// <summary>
 		/// Wrapper around submitting console input to DevCon instance for execution.
 		/// </summary>
 		protected virtual void AttemptInput()
