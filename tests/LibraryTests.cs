@@ -136,6 +136,9 @@ public class LibraryTests : IDisposable
 		Bounds box = new Bounds(new Vector3(0, 0, 10), new Vector3(2, 2, 0));
 		Rect rect = box.ToScreenSpace(cam);
 		Assert.Equal(new[] { 906f, 486f, 108f, 108f }, new[] { rect.x, rect.y, rect.width, rect.height }, new Near());
+		// A deep box in perspective: its near face, not the far max corner, reaches furthest out.
+		rect = new Bounds(new Vector3(0, 0, 10), new Vector3(2, 2, 2)).ToScreenSpace(cam);
+		Assert.Equal(new[] { 900f, 480f, 120f, 120f }, new[] { rect.x, rect.y, rect.width, rect.height }, new Near());
 		// Seen from behind, min and max swap on screen and are flipped back.
 		cam.transform.rotation = Quaternion.Euler(0, 180, 0);
 		rect = new Bounds(new Vector3(0, 0, -10), new Vector3(2, 2, 0)).ToScreenSpace(cam);
@@ -205,7 +208,7 @@ public class LibraryTests : IDisposable
 		Assert.Empty(terrain.GetDetailsAtPosition(new Vector3(10, 0, 110), 5));
 		Assert.Empty(terrain.GetDetailsAtPosition(new Vector3(110, 0, 510), 5));
 
-		Assert.Equal("2024-03-05_02-07-09-PM", new DateTime(2024, 3, 5, 14, 7, 9).ToFileString());
+		Assert.Equal("2024-03-05_14-07-09", new DateTime(2024, 3, 5, 14, 7, 9).ToFileString());
 		Assert.True(3.IsOdd());
 		Assert.True((-3).IsOdd());
 		Assert.False(4.IsOdd());

@@ -243,6 +243,14 @@ namespace Obrebex
 		}
 
 		/// <summary>
+		/// Destroys the background texture made in Awake, so a recreated view does not leak one.
+		/// </summary>
+		protected virtual void OnDestroy()
+		{
+			Destroy(_backgroundTexture);
+		}
+
+		/// <summary>
 		/// Wrapper around submitting console input to DevCon instance for execution.
 		/// </summary>
 		protected virtual void AttemptInput()
@@ -565,7 +573,7 @@ namespace Obrebex
 				// 
 
 				// ESC key check, or EVENT!!!
-				bool useEvents = Event.current.type == EventType.KeyDown || Event.current.type == EventType.KeyUp;
+				bool useEvents = Event.current.type == EventType.KeyDown;
 				// Key handling runs after layout so the text field already holds this frame's
 				// typing before Return submits it.
 				if (useEvents == true)
