@@ -446,7 +446,8 @@ public class GameTests : GameFixture
 		Open("Game");
 		Assert.True(Until(() => Shown("GameCentre")));
 		Do("type UserName player1", "type Password nope", "press Login");
-		Assert.False(Shown("Login"));
+		// The button stays hidden until the answer comes, then returns for another try.
+		Assert.True(Shown("LoginError") || !Shown("Login"));
 		Assert.True(Until(() => Shown("LoginError")));
 		Assert.False(Shown("LoginSuccess"));
 		Assert.True(Shown("Login"));
