@@ -143,7 +143,7 @@ public class GameTests : GameFixture
 
 		// Free play clears the choice and every highlight.
 		Do("press LinearEquations", "press BasicEquations");
-		Assert.Equal(2, Pmc.GameTypes.Count);
+		Assert.Equal(new[] { ProblemType.VariablesOnOppositeSides, ProblemType.BasicEquations }, Pmc.GameTypes);
 		Do("press FreePlay");
 		Assert.Empty(Pmc.GameTypes);
 		Assert.Equal("PracticeNormal", Get<Image>("LinearEquations").sprite.name);
