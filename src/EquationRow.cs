@@ -116,7 +116,7 @@ public class EquationRow : MonoBehaviour
     public List<EquationValue> ValuesToRightOfEqualSign()
     {
         List<EquationValue> values = new List<EquationValue>();
-        var rightIndex = false;
+        var pastOperator = false;
         foreach (var slot in MySlots)
         {
             if (slot.Item == null)
@@ -126,11 +126,11 @@ public class EquationRow : MonoBehaviour
 
             if (slot.Item.Value == "=" || slot.Item.Value == "[" ||slot.Item.Value == "]" ||slot.Item.Value == ":" ||    slot.Item.Value == ";")
             {
-                rightIndex = true;
+                pastOperator = true;
                 continue;
             }
 
-            if (rightIndex)
+            if (pastOperator)
             {
                 values.AddUnique(slot.Item);
                 continue;        

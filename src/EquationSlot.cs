@@ -211,7 +211,7 @@ public class EquationSlot : MonoBehaviour, IDropHandler
         _myImage = GetComponent<Image>();
     }
 
-    private void SetSlotArt(SlotArtType suchType)
+    private void SetSlotArt(SlotArtType artType)
     {
         _shadow.enabled = false;
         // The art is left as it is on a slot that is hidden (inactive). The shadow is still turned
@@ -220,19 +220,19 @@ public class EquationSlot : MonoBehaviour, IDropHandler
         {
             return;
         }
-        string suchCoupleOfGoldMaSlots = string.Empty;
+        string goldPrefix = string.Empty;
         if (Locked)
         {
-            suchCoupleOfGoldMaSlots = "Gold_";
+            goldPrefix = "Gold_";
         }
         if (IsFiller)
         {
-            _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_NoTileSlot");
+            _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_NoTileSlot");
             // A filler slot shows a depth shadow only along the bottom row. On every other row the
             // shadow stays off.
-            if (suchType == SlotArtType.BottomLeft || suchType == SlotArtType.BottomCenter || suchType == SlotArtType.BottomRight)
+            if (artType == SlotArtType.BottomLeft || artType == SlotArtType.BottomCenter || artType == SlotArtType.BottomRight)
             {
-                _shadow.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "GridDepth_Center");
+                _shadow.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "GridDepth_Center");
                 _shadow.enabled = true;
             }
             else
@@ -241,41 +241,41 @@ public class EquationSlot : MonoBehaviour, IDropHandler
             }
             return;
         }
-        switch (suchType)
+        switch (artType)
         {
             case SlotArtType.BottomLeft:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Corner_BottomLeft");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Corner_BottomLeft");
                 _shadow.enabled = true;
-                _shadow.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "GridDepth_Left");
+                _shadow.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "GridDepth_Left");
                 break;
             case SlotArtType.BottomRight:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Corner_BottomRight");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Corner_BottomRight");
                 _shadow.enabled = true;
-                _shadow.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "GridDepth_Right");
+                _shadow.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "GridDepth_Right");
                 break;
             case SlotArtType.Center:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Center");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Center");
                 break;
             case SlotArtType.LeftWidow:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Corner_Widow_Left");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Corner_Widow_Left");
                 _shadow.enabled = true;
-                _shadow.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "GridDepth_Left");
+                _shadow.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "GridDepth_Left");
                 break;
             case SlotArtType.RightWidow:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Corner_Widow_Right");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Corner_Widow_Right");
                 _shadow.enabled = true;
-                _shadow.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "GridDepth_Right");
+                _shadow.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "GridDepth_Right");
                 break;
             case SlotArtType.TopLeft:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Corner_TopLeft");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Corner_TopLeft");
                 break;
             case SlotArtType.TopRight:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Corner_TopRight");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Corner_TopRight");
                 break;
             case SlotArtType.BottomCenter:
-                _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_Center");
+                _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_Center");
                 _shadow.enabled = true;
-                _shadow.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "GridDepth_Center");
+                _shadow.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "GridDepth_Center");
                 break;
             default:
                 break;
@@ -286,7 +286,7 @@ public class EquationSlot : MonoBehaviour, IDropHandler
         if (Item && Item.Alignment == EquationValueAlignment.Operator)
         {
             _toHide.SetActive(false);
-            _myImage.sprite = Resources.Load<Sprite>("Slots/" + suchCoupleOfGoldMaSlots + "Grid_NoTileSlot");
+            _myImage.sprite = Resources.Load<Sprite>("Slots/" + goldPrefix + "Grid_NoTileSlot");
         }
     }
 

@@ -133,13 +133,13 @@ public class EquationValue : MonoBehaviour, IDropHandler
 				_radicalSlot.SetActive(false);
 				_fractionSlot.SetActive(true);
 
-				int firstValue = _value.IndexOf("!");
-				int numEnd = _value.IndexOf("!", firstValue + 1);
-				string numText = _value.Substring(firstValue + 1, numEnd - firstValue - 1);
+				int numStart = _value.IndexOf("!");
+				int numEnd = _value.IndexOf("!", numStart + 1);
+				string numText = _value.Substring(numStart + 1, numEnd - numStart - 1);
 
-				int firstValue2 = _value.IndexOf("$");
-				int denEnd = _value.IndexOf("$", firstValue2 + 1);
-				string denText = _value.Substring(firstValue2 + 1, denEnd - firstValue2 - 1);
+				int denStart = _value.IndexOf("$");
+				int denEnd = _value.IndexOf("$", denStart + 1);
+				string denText = _value.Substring(denStart + 1, denEnd - denStart - 1);
 
 
 
@@ -147,9 +147,9 @@ public class EquationValue : MonoBehaviour, IDropHandler
 
 				// Text before the first '!' is only taken when the marker is not at index 0, so an
 				// empty prefix hides its label.
-				if (firstValue > 0)
+				if (numStart > 0)
 				{
-					preFrac = _value.Substring(0, firstValue);
+					preFrac = _value.Substring(0, numStart);
 				}
 
 				string postFrac = string.Empty;
@@ -193,22 +193,22 @@ public class EquationValue : MonoBehaviour, IDropHandler
 				_fractionSlot.SetActive(false);
 				_radicalSlot.SetActive(true);
 
-				int firstValue = _value.IndexOf("_");
-				int numEnd = _value.IndexOf("_", firstValue + 1);
-				string numText = _value.Substring(firstValue + 1, numEnd - firstValue - 1);
+				int radStart = _value.IndexOf("_");
+				int radEnd = _value.IndexOf("_", radStart + 1);
+				string radText = _value.Substring(radStart + 1, radEnd - radStart - 1);
 
 				string preRad = string.Empty;
 
-				if (firstValue > 0)
+				if (radStart > 0)
 				{
-					preRad = _value.Substring(0, firstValue);
+					preRad = _value.Substring(0, radStart);
 				}
 
 				string postRad = string.Empty;
 
-				if (numEnd < _value.Length - 1)
+				if (radEnd < _value.Length - 1)
 				{
-					postRad = _value.Substring(numEnd + 1);
+					postRad = _value.Substring(radEnd + 1);
 				}
 
 
@@ -233,7 +233,7 @@ public class EquationValue : MonoBehaviour, IDropHandler
 					_postRadicalText.gameObject.SetActive(false);
 				}
 
-	_radicalText.text = numText;
+	_radicalText.text = radText;
 				
 			}
 			else
