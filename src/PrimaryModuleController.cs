@@ -372,11 +372,11 @@ public class PrimaryModuleController : MonoBehaviour
 
 		if (additives.Count > 0)
 		{
-			EquationValue lockMe = additives.GetRandom();
+			EquationValue keepUnlocked = additives.GetRandom();
 
 			foreach(EquationValue additive in additives)
 			{
-				if (additive != lockMe)
+				if (additive != keepUnlocked)
 				{
 					additive.Locked = true;
 				}
@@ -385,11 +385,11 @@ public class PrimaryModuleController : MonoBehaviour
 
 		if (multiplicatives.Count > 0)
 		{
-			EquationValue lockMe = multiplicatives.GetRandom();
+			EquationValue keepUnlocked = multiplicatives.GetRandom();
 
 			foreach(EquationValue multiplicative in multiplicatives)
 			{
-				if (multiplicative != lockMe)
+				if (multiplicative != keepUnlocked)
 				{
 					multiplicative.Locked = true;
 				}
@@ -415,8 +415,8 @@ public class PrimaryModuleController : MonoBehaviour
 
 			Transform validSlot = comprehensiveSlotList.GetRandomWithException(dropTransformsAlreadyUsed);
 			dropTransformsAlreadyUsed.Add(validSlot);
-			Vector2 ranOffset = new Vector2(validSlot.position.x + Random.Range(-10, 11), validSlot.position.y + Random.Range(-10, 11));
-			DropValueOnBackground(value, ranOffset);
+			Vector2 jitteredPosition = new Vector2(validSlot.position.x + Random.Range(-10, 11), validSlot.position.y + Random.Range(-10, 11));
+			DropValueOnBackground(value, jitteredPosition);
 		}
 
 		foreach(EquationValue distractor in Distractors)
@@ -425,8 +425,8 @@ public class PrimaryModuleController : MonoBehaviour
 
             Transform validSlot = comprehensiveSlotList.GetRandomWithException(dropTransformsAlreadyUsed);
             dropTransformsAlreadyUsed.Add(validSlot);
-            Vector2 ranOffset = new Vector2(validSlot.position.x + Random.Range(-10, 11), validSlot.position.y + Random.Range(-10, 11));
-            DropValueOnBackground(distractor, ranOffset);
+            Vector2 jitteredPosition = new Vector2(validSlot.position.x + Random.Range(-10, 11), validSlot.position.y + Random.Range(-10, 11));
+            DropValueOnBackground(distractor, jitteredPosition);
         }
 	}
 
@@ -479,9 +479,7 @@ public class PrimaryModuleController : MonoBehaviour
         }
 
         // Pick a valid slot at random.
-        EquationSlot atRandom = validSlots.GetRandom();
-
-        atRandom.PlaceWithoutSwap(val);
+        validSlots.GetRandom().PlaceWithoutSwap(val);
     }
 
 	public void DropValueOnBackground(EquationValue val)
@@ -804,8 +802,8 @@ public class PrimaryModuleController : MonoBehaviour
     /// </summary>
     private void CenterGrid()
     {
-        int firstTrueSlot = 6;
-        int secondTrueSlight = 0;
+        int leftmostActiveColumn = 6;
+        int rightmostActiveColumn = 0;
         bool atLeastOneActiveSlot = false;
         foreach (EquationRow row in ActiveRows)
         {
@@ -815,14 +813,14 @@ public class PrimaryModuleController : MonoBehaviour
                 if(row.MySlots[i].IsActive == true)
                 {
                     atLeastOneActiveSlot = true;
-                    if (i < firstTrueSlot)
+                    if (i < leftmostActiveColumn)
                     {
-                        firstTrueSlot = i;
+                        leftmostActiveColumn = i;
                     }
 
-                    if (i > secondTrueSlight)
+                    if (i > rightmostActiveColumn)
                     {
-                        secondTrueSlight = i;
+                        rightmostActiveColumn = i;
                     }
                 }
             }
@@ -837,7 +835,7 @@ public class PrimaryModuleController : MonoBehaviour
         {
             for (int i = 0; i < row.MySlots.Count; i++)
             {
-                if (i < firstTrueSlot || i > secondTrueSlight)
+                if (i < leftmostActiveColumn || i > rightmostActiveColumn)
                 {
                     row.MySlots[i].gameObject.SetActive(false);
                 }
@@ -1170,56 +1168,54 @@ public class PrimaryModuleController : MonoBehaviour
         // Load values into dataslots
         for (int i = 0; i < ValuesInProblem.Count; i++)
         {
-            string finalValue = CleanUpValue(loadedProblem.Values[i]);
-            ValuesInProblem[i].Value = finalValue;
+            ValuesInProblem[i].Value = CleanUpValue(loadedProblem.Values[i]);
         }
 
         // Distractors
         for (int i = 0; i < Distractors.Count; i++)
         {
-            string finalValue = CleanUpValue(loadedProblem.Distractors[i]);
-            Distractors[i].Value = finalValue;
+            Distractors[i].Value = CleanUpValue(loadedProblem.Distractors[i]);
         }
 
         BackgroundHandler.Instance.CycleToDifferentRandomBackground();
         PrepareCurrentLoadedEquation();    
    }
 
-	public static string CleanUpValue(string suchVal)
+	public static string CleanUpValue(string value)
 	{
 		// Trimming first keeps stray whitespace from the data out of the displayed text.
-		suchVal = suchVal.Trim();
+		value = value.Trim();
 		// Every @-token must be turned into its single character before the italic pass below, or
 		// its letters would be wrapped in italic tags.
-		suchVal = suchVal.Replace("@less than@", "[");
-		suchVal = suchVal.Replace("@greater than@", "]");      
-		suchVal = suchVal.Replace("@less or eq@", ":");
-		suchVal = suchVal.Replace("@greater or eq@", ";");
-        suchVal = suchVal.Replace("@num@", "!");
-        suchVal = suchVal.Replace("@/num@", "!");
-        suchVal = suchVal.Replace("@denom@", "$");
-        suchVal = suchVal.Replace("@/denom@", "$");
-        suchVal = suchVal.Replace("@rad@", "_");
-        suchVal = suchVal.Replace("@/rad@", "_");
+		value = value.Replace("@less than@", "[");
+		value = value.Replace("@greater than@", "]");      
+		value = value.Replace("@less or eq@", ":");
+		value = value.Replace("@greater or eq@", ";");
+        value = value.Replace("@num@", "!");
+        value = value.Replace("@/num@", "!");
+        value = value.Replace("@denom@", "$");
+        value = value.Replace("@/denom@", "$");
+        value = value.Replace("@rad@", "_");
+        value = value.Replace("@/rad@", "_");
 
-        suchVal = suchVal.Replace("@sub@", "<sub>");
-        suchVal = suchVal.Replace("@/sub@", "</sub>");
+        value = value.Replace("@sub@", "<sub>");
+        value = value.Replace("@/sub@", "</sub>");
 
-        suchVal = suchVal.Replace("~", "&");
-        suchVal = suchVal.Replace("#", "÷");
+        value = value.Replace("~", "&");
+        value = value.Replace("#", "÷");
         // "log" and "Log" become one placeholder so the italic pass doesn't wrap their letters one
         // at a time. Both are restored as lowercase "log".
-        suchVal = suchVal.Replace("log", "ʘ");
-        suchVal = suchVal.Replace("Log", "ʘ");
+        value = value.Replace("log", "ʘ");
+        value = value.Replace("Log", "ʘ");
         // Subscript tags are parked as "`" and "£" for the same reason, so that "sub" is not
         // italicised.
-        suchVal = suchVal.Replace("<sub>", "`");
-        suchVal = suchVal.Replace("</sub>", "£");
+        value = value.Replace("<sub>", "`");
+        value = value.Replace("</sub>", "£");
 		// Each distinct letter is replaced once. Every occurrence then gets wrapped, so "2x+x"
 		// becomes "2<i>x</i>+<i>x</i>". A duplicate in the list would wrap the same letter twice.
 		// The letter i goes first, so its pass can't wrap the i of tags already inserted.
 		List<char> alreadyUsed = new List<char> ();
-		foreach(char c in suchVal)
+		foreach(char c in value)
 		{	
 			if (char.IsLetter(c))
 			{
@@ -1233,52 +1229,52 @@ public class PrimaryModuleController : MonoBehaviour
 
 		foreach(char variable in alreadyUsed)
 		{
-			suchVal = suchVal.Replace (variable.ToString (), "<i>" + variable + "</i>");
+			value = value.Replace (variable.ToString (), "<i>" + variable + "</i>");
 		}
 
-		suchVal = suchVal.Replace("ʘ", "log");
-		suchVal = suchVal.Replace("`", "<sub>");
-		suchVal = suchVal.Replace("£", "</sub>");
+		value = value.Replace("ʘ", "log");
+		value = value.Replace("`", "<sub>");
+		value = value.Replace("£", "</sub>");
         // These run after the italic pass, so the "b" in the inserted bold tags stays unwrapped.
-        suchVal = suchVal.Replace("*", "•");
-        suchVal = suchVal.Replace("|", "<b>|</b>");
+        value = value.Replace("*", "•");
+        value = value.Replace("|", "<b>|</b>");
 
         // Carets become superscript tags. A matched pair wraps everything between the carets, so
         // "2^x+1^" becomes "2<sup><i>x</i>+1</sup>". A lone caret covers only what follows it: 9
         // characters when an italic variable follows ("^" plus "<i>x</i>"), otherwise 1. So
         // "<i>x</i>^2" becomes "<i>x</i><sup>2</sup>".
-        int carotIndex = suchVal.IndexOf("^");
-        while (carotIndex > -1)
+        int caretIndex = value.IndexOf("^");
+        while (caretIndex > -1)
         {
-            int endCarotIndex = suchVal.IndexOf("^", carotIndex + 1);
-            if (endCarotIndex > -1)
+            int endCaretIndex = value.IndexOf("^", caretIndex + 1);
+            if (endCaretIndex > -1)
             {
-                string beginning = suchVal.Substring(0, carotIndex + 1);
+                string beginning = value.Substring(0, caretIndex + 1);
                 beginning = beginning.Replace("^", "<sup>");
-                string end = suchVal.Substring(carotIndex + 1, endCarotIndex - carotIndex);
+                string end = value.Substring(caretIndex + 1, endCaretIndex - caretIndex);
                 end = end.Replace("^", "</sup>");
-                string completion = suchVal.Substring(endCarotIndex + 1);
-                suchVal = beginning + end + completion;
+                string completion = value.Substring(endCaretIndex + 1);
+                value = beginning + end + completion;
             }
             else
             {
                 // The length test keeps the 3-character Substring inside the string when the caret
                 // is near the end.
-                if (suchVal.Length > carotIndex + 4 && suchVal.Substring(carotIndex + 1, 3) == "<i>")
+                if (value.Length > caretIndex + 4 && value.Substring(caretIndex + 1, 3) == "<i>")
                 {
-                    suchVal = suchVal.Insert(carotIndex + 9, "</sup>");
+                    value = value.Insert(caretIndex + 9, "</sup>");
                 }
                 else
                 {
-                    suchVal = suchVal.Insert(carotIndex + 2, "</sup>");
+                    value = value.Insert(caretIndex + 2, "</sup>");
                 }
-                suchVal = suchVal.Replace("^", "<sup>");
+                value = value.Replace("^", "<sup>");
             }            
 
-            carotIndex = suchVal.IndexOf("^");
+            caretIndex = value.IndexOf("^");
         }
 
-        return suchVal;
+        return value;
 	}
     #endregion
 
