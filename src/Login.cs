@@ -18,9 +18,9 @@ public class Login : MonoBehaviour {
 		ZennotixManager.Instance().LoginFailureEvent += LoginFailure;
 		gameObject.SetActive(false);
 
-		RectTransform parentRectTransform = GetComponent<RectTransform>();
+		RectTransform rt = GetComponent<RectTransform>();
 		// Stretches the panel to its parent by zeroing both offsets.
-		parentRectTransform.offsetMax = parentRectTransform.offsetMin = Vector2.zero;
+		rt.offsetMax = rt.offsetMin = Vector2.zero;
 	}
 
 	private void ZennotixReady(User user, System.EventArgs e) {

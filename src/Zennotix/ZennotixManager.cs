@@ -467,7 +467,7 @@ namespace Zennotix
 				/// Time.time in whole seconds at the last duration report; each report sends only
 				/// the seconds since then.
 				/// </summary>
-				private long lastReportedDuration = 0;
+				private long lastReportedTime = 0;
 
 				private bool isPaused;
 
@@ -479,19 +479,15 @@ namespace Zennotix
 						// Time.time is truncated. Example: last report at 30 and now 95.7 gives
 						// currTime 95 and a duration of 65.
 						long currTime = (long)Time.time;
-						long duration = currTime - lastReportedDuration;
-						bool reportAllowed = true;
-						
-						if (reportAllowed) {
-								HTTPRequest request = new HTTPRequest (new Uri (BaseUrl() + "/gamecenter/" + handle + "/add_progress"), OnReportDone);
-								request.AddField ("progress", duration.ToString ());
-								request.AddField ("progress_type", ((int)Progress.Duration).ToString ());
-								request.Send ();
+						long duration = currTime - lastReportedTime;
+						HTTPRequest request = new HTTPRequest (new Uri (BaseUrl() + "/gamecenter/" + handle + "/add_progress"), OnReportDone);
+						request.AddField ("progress", duration.ToString ());
+						request.AddField ("progress_type", ((int)Progress.Duration).ToString ());
+						request.Send ();
 
-								// Updated right after Send, before any reply, so a failed request
-								// loses that stretch of play time.
-								lastReportedDuration = currTime;
-						}
+						// Updated right after Send, before any reply, so a failed request
+						// loses that stretch of play time.
+						lastReportedTime = currTime;
 				}
 
 				void OnReportDone (HTTPRequest request, HTTPResponse response)
@@ -623,13 +619,13 @@ namespace Zennotix
 						// Each badge is a positional array: id, name, description, image.
 						// Reordering on the server would swap fields.
 						for (int i = 0; i < jsonBadgesData ["badges"].Count; i++) {
-								Badges badges = new Badges ();
-								badges.id = jsonBadgesData ["badges"] [i] [0].ToString ();
-								badges.name = jsonBadgesData ["badges"] [i] [1].ToString ();
-								badges.description = jsonBadgesData ["badges"] [i] [2].ToString ();
-								badges.image = jsonBadgesData ["badges"] [i] [3].ToString ();
-								Debug.Log ("Badge: " + badges.name + " : " + badges.image);
-								replyBadgesStats.badges.Add (badges);
+								Badges badge = new Badges ();
+								badge.id = jsonBadgesData ["badges"] [i] [0].ToString ();
+								badge.name = jsonBadgesData ["badges"] [i] [1].ToString ();
+								badge.description = jsonBadgesData ["badges"] [i] [2].ToString ();
+								badge.image = jsonBadgesData ["badges"] [i] [3].ToString ();
+								Debug.Log ("Badge: " + badge.name + " : " + badge.image);
+								replyBadgesStats.badges.Add (badge);
 						}
 
 						ZennotixStatsReadyEventArgs args = new ZennotixStatsReadyEventArgs (Status.Success, score, xp);
@@ -665,15 +661,15 @@ namespace Zennotix
 								// Each entry is positional: profile id, score, name, image, xp.
 								// Score and xp must parse as integers or int.Parse throws.
 								for (int i = 0; i < jsonData ["all_score"].Count; i++) {
-										All_score all_score = new All_score ();
-										all_score.profile_id = jsonData ["all_score"] [i] [0].ToString ();
-										all_score.score = int.Parse (jsonData ["all_score"] [i] [1].ToString ());
-										all_score.name = jsonData ["all_score"] [i] [2].ToString ();
-										all_score.image = jsonData ["all_score"] [i] [3].ToString ();
-										all_score.xp = int.Parse (jsonData ["all_score"] [i] [4].ToString ());
+										All_score entry = new All_score ();
+										entry.profile_id = jsonData ["all_score"] [i] [0].ToString ();
+										entry.score = int.Parse (jsonData ["all_score"] [i] [1].ToString ());
+										entry.name = jsonData ["all_score"] [i] [2].ToString ();
+										entry.image = jsonData ["all_score"] [i] [3].ToString ();
+										entry.xp = int.Parse (jsonData ["all_score"] [i] [4].ToString ());
 
-										Debug.Log ("Avatar: " + all_score.image);
-										reply.all_score.Add (all_score);	
+										Debug.Log ("Avatar: " + entry.image);
+										reply.all_score.Add (entry);	
 								}
 
 								ZennotixGetTopPlayersEvent?.Invoke (reply, args);
