@@ -80,35 +80,35 @@ public class BlitzController : MonoBehaviour
         _answeredBlitzes = 0;
 	    
         // Apply the appropriate sprites to the images
-        int currentBlitzOrder = 0;
+        int imageIndex = 0;
         foreach(BlitzCategory cat in _currentBlitzOrder)
         {
             // If fewer images exist than colours, the extra colours are still used for scoring but
             // not shown.
-            if (currentBlitzOrder >= _blitzOrderImages.Count)
+            if (imageIndex >= _blitzOrderImages.Count)
             {
                 break;
             }
             switch (cat)
             {
                 case BlitzCategory.Blue:
-                    _blitzOrderImages[currentBlitzOrder].sprite = _blueBlitzSprite;
+                    _blitzOrderImages[imageIndex].sprite = _blueBlitzSprite;
                     break;
                 
                 case BlitzCategory.Green:
-                    _blitzOrderImages[currentBlitzOrder].sprite = _greenBlitzSprite;
+                    _blitzOrderImages[imageIndex].sprite = _greenBlitzSprite;
                     break;
                 
                 case BlitzCategory.Red:
-                    _blitzOrderImages[currentBlitzOrder].sprite = _redBlitzSprite;
+                    _blitzOrderImages[imageIndex].sprite = _redBlitzSprite;
                     break;
                 
                 case BlitzCategory.Purple:
-                    _blitzOrderImages[currentBlitzOrder].sprite = _purpleBlitzSprite;
+                    _blitzOrderImages[imageIndex].sprite = _purpleBlitzSprite;
                     break;
             }
 
-	        currentBlitzOrder++;
+	        imageIndex++;
 		}
 
         // Pop up the panel

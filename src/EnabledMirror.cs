@@ -68,35 +68,35 @@ public class EnabledMirror : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Update both mirroed and not mirrored targets.
+	/// Update both mirrored and not mirrored targets.
 	/// </summary>
 	private void UpdateMirroredTargets()
 	{
-		// Enable or disable associated mirors.
+		// Enable or disable associated mirrors.
 		if (_mirrorEnabledTargets != null)
 		{
-			foreach (var obj in _mirrorEnabledTargets)
+			foreach (var target in _mirrorEnabledTargets)
 			{
-				if (obj == null)
+				if (target == null)
 				{
 					continue;
 				}
 				// activeInHierarchy counts parents too, so a child under an inactive parent
 				// disables mirror targets.
-				obj.SetActive(gameObject.activeInHierarchy);
+				target.SetActive(gameObject.activeInHierarchy);
 			}
 		}
 
 		if (_mirrorNotEnableTargets != null)
 		{
-			foreach (var obj in _mirrorNotEnableTargets)
+			foreach (var target in _mirrorNotEnableTargets)
 			{
-				if (obj == null)
+				if (target == null)
 				{
 					continue;
 				}
 				// Inverse targets always take the opposite state of this object.
-				obj.SetActive(!gameObject.activeInHierarchy);
+				target.SetActive(!gameObject.activeInHierarchy);
 			}
 		}
 	}

@@ -13,19 +13,19 @@ public static class GenericDictionaryExtensions
     /// </summary>
     /// <typeparam name="T"></typeparam>
     /// <param name="dict"></param>
-    /// <param name="element"></param>
+    /// <param name="key"></param>
     /// <returns></returns>
-    public static bool AddOrReplace<T,K>(this Dictionary<T,K> dict, T element, K value)
+    public static bool AddOrReplace<T,K>(this Dictionary<T,K> dict, T key, K value)
     {
         // ContainsKey then indexer looks the key up twice; a null key throws from ContainsKey.
-        if (dict.ContainsKey(element) == false)
+        if (dict.ContainsKey(key) == false)
         {
-            dict.Add(element, value);
+            dict.Add(key, value);
 
             return false;
         }
 
-        dict[element] = value;
+        dict[key] = value;
 
         // True means an existing value was overwritten.
         return true;

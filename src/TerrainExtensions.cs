@@ -21,13 +21,13 @@ public static class TerrainExtensions
 		
 		// Detail cells per world unit along x, and along z with the terrain's length; resolution
 		// 1024 on a 500-unit terrain gives 2.048, so radius 5 reaches 10 cells.
-		float scaleFactor = (float)terrain.terrainData.detailResolution / (float)terrain.terrainData.size.x;
-		float zScaleFactor = (float)terrain.terrainData.detailResolution / (float)terrain.terrainData.size.z;
+		float xScaleFactor = (float)terrain.terrainData.detailResolution / terrain.terrainData.size.x;
+		float zScaleFactor = (float)terrain.terrainData.detailResolution / terrain.terrainData.size.z;
 		
-		int xLength = Mathf.FloorToInt(scaleFactor * radius);
+		int xLength = Mathf.FloorToInt(xScaleFactor * radius);
 		int zLength = Mathf.FloorToInt(zScaleFactor * radius);
 		
-		Vector3 scaledPosition = position * scaleFactor;
+		Vector3 scaledPosition = position * xScaleFactor;
 		scaledPosition.z = position.z * zScaleFactor;
 		
 		// The window covers the radius in detail cells and is clamped to the detail map on every side.
@@ -43,19 +43,19 @@ public static class TerrainExtensions
 		{
 			int[,] thisPatch = terrain.terrainData.GetDetailLayer( xBase, zBase, xMaximum - xBase, zMaximum - zBase, layer );
 			
-			int positions = 0; int positionSum = 0;
+			int cellCount = 0; int densitySum = 0;
 			
 			for( int i = 0; i < thisPatch.GetLength(0); i ++)
 			{
 				for( int j = 0; j < thisPatch.GetLength(1); j ++)
 				{
-					positions ++;
-					positionSum += thisPatch[i,j];
+					cellCount ++;
+					densitySum += thisPatch[i,j];
 				}
 			}
 			
 			// Mean density over every cell in the window, zeros included.
-			float average = ((float) positionSum / (float) positions);
+			float average = ((float) densitySum / cellCount);
 
 			// Layers with no detail anywhere in the window are left out.
 			if( average > 0)
