@@ -7,14 +7,13 @@ namespace Obrebex
 		public static float GetDistanceForGivenFrustrumHeight(this Camera cam, float desiredHeight)
 		{
 			// Uses vertical field of view: height 10 at fov 90 gives 5/tan(45°) = 5.
-			float distance = desiredHeight * 0.5f / (Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad));
-			return distance;
+			return desiredHeight * 0.5f / (Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad));
 		}
 
-		public static float GetDistanceForGivenFrustrumWidth(this Camera cam, float desiredHeight)
+		public static float GetDistanceForGivenFrustrumWidth(this Camera cam, float desiredWidth)
 		{
 			// Aspect below 1 is treated as 1, so portrait screens use height for width.
-			return (cam.GetDistanceForGivenFrustrumHeight(desiredHeight) / Mathf.Max(cam.aspect, 1.0f));
+			return (cam.GetDistanceForGivenFrustrumHeight(desiredWidth) / Mathf.Max(cam.aspect, 1.0f));
 		}
 
 		public static float GetFrustrumHeightForGivenDistance(this Camera cam, float frustrumDistance)

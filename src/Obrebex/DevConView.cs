@@ -236,9 +236,9 @@ namespace Obrebex
 			_backgroundTexture = new Texture2D(1, 1, TextureFormat.RGBA32, false, false);
 
 			// A semi-transparent black background.
-			const float SECRET_ALPHA = 0.75f;
+			const float BACKGROUND_ALPHA = 0.75f;
 			// 1x1 texture is stretched by GUIStyle to fill any box.
-			_backgroundTexture.SetPixel(0, 0, new Color(0, 0, 0, SECRET_ALPHA));
+			_backgroundTexture.SetPixel(0, 0, new Color(0, 0, 0, BACKGROUND_ALPHA));
 			_backgroundTexture.Apply();
 		}
 

@@ -42,11 +42,11 @@ namespace Obrebex {
 
             // LastIndexOf searches backwards from index max, so the cut space may sit at that
             // index: "aaa bbb" with max 5 gives "aaa\nbbb".
-            int d = p_string.LastIndexOf(" ", p_maxCharsXRow);
+            int spaceIndex = p_string.LastIndexOf(" ", p_maxCharsXRow);
             // If no space lies within the first max+1 characters, the rest is returned unwrapped.
-            if (d == -1) return p_string;
+            if (spaceIndex == -1) return p_string;
  
-            return p_string.Substring(0, d) + "\n" + WordWrap(p_string.Substring(d + 1), p_maxCharsXRow);
+            return p_string.Substring(0, spaceIndex) + "\n" + WordWrap(p_string.Substring(spaceIndex + 1), p_maxCharsXRow);
         }
         
         /// <summary>
@@ -123,8 +123,7 @@ namespace Obrebex {
         public static string ToCombinedString( this byte[] input)
         {
             UTF8Encoding encoding = new System.Text.UTF8Encoding();
-            string uString = encoding.GetString(input);
-            return uString;
+            return encoding.GetString(input);
         }
         
         public static List<string> SplitToList(this string str, bool errorOnNullOrWhitespace, params char[] splitChars)
@@ -137,8 +136,7 @@ namespace Obrebex {
                 return new List<string>();
             }
             // Empty entries are kept, so "a,,b" gives three items.
-            String[] arr = str.Split(splitChars);
-            return arr.ToList();
+            return str.Split(splitChars).ToList();
         }
         
         public static List<string> SplitToList(this string str)

@@ -190,9 +190,7 @@ namespace Obrebex
             float sign = Mathf.Sign(Vector3.Dot(n,Vector3.Cross(a,b)));
             
             // angle in [-180,180]
-            float signed_angle = angle * sign;
-            
-            return signed_angle;
+            return angle * sign;
         }
         
         public static float AngleXZ( Vector3 a, Vector3 b )
